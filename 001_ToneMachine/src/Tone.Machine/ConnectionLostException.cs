@@ -1,0 +1,11 @@
+using System;
+
+namespace Tone.Machine.New
+{
+public class ConnectionLostException : Exception
+    {
+        public ConnectionLostException()
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Tone.Machine.Legacy {
+    public struct Location
+    {
+        public string site;
+        public string place;
+    }
+}

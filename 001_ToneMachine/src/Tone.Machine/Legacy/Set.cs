@@ -1,0 +1,7 @@
+namespace Tone.Machine.Legacy {
+    public struct Set
+    {
+        public string name;
+        public string timeStamp;
+    }
+}

@@ -1,0 +1,8 @@
+namespace Tone.Machine.New
+{
+    public struct Set
+    {
+        public string name;
+        public string timeStamp;
+    }
+}

@@ -1,0 +1,81 @@
+using Tone.Recipe.Creation.Basic.Models;
+using Tone.Recipe.Creation.Basic.Touch03.Coffee.Service;
+
+namespace Tone.Recipe.Creation.Basic.Touch03.Coffee
+{
+    public class CoffeeBoldCreator : BasicCoffeeRecipeCreator
+    {
+        protected override void SetFlatRecipeValues(BasicRecipeModel basicRecipeDefinition)
+        {
+            basicRecipeDefinition.Bloom.WaterRatio = 0.18;
+            basicRecipeDefinition.Bloom.Flow = 8;
+            basicRecipeDefinition.Bloom.Temperature = 93;
+            basicRecipeDefinition.Bloom.PulseDelay = 0;
+            basicRecipeDefinition.Bloom.NumberOfPulses = 1;
+            basicRecipeDefinition.Bloom.PhaseDelay = 20;
+
+            basicRecipeDefinition.Turbulence.WaterRatio = 0.53;
+            basicRecipeDefinition.Turbulence.Flow = 8;
+            basicRecipeDefinition.Turbulence.Temperature = 93;
+            basicRecipeDefinition.Turbulence.PulseDelay = 8;
+            basicRecipeDefinition.Turbulence.NumberOfPulses = 4;
+            basicRecipeDefinition.Turbulence.PhaseDelay = 6;
+
+            basicRecipeDefinition.Development.Flow = 5;
+            basicRecipeDefinition.Development.Temperature = 91;
+            basicRecipeDefinition.Development.PulseDelay = 0;
+            basicRecipeDefinition.Development.NumberOfPulses = 1;
+        }
+        protected override void SetVRecipeValues(BasicRecipeModel basicRecipeDefinition)
+        {
+            basicRecipeDefinition.Bloom.WaterRatio = 0.18;
+            basicRecipeDefinition.Bloom.Flow = 8;
+            basicRecipeDefinition.Bloom.Temperature = 93;
+            basicRecipeDefinition.Bloom.PulseDelay = 0;
+            basicRecipeDefinition.Bloom.NumberOfPulses = 1;
+            basicRecipeDefinition.Bloom.PhaseDelay = 25;
+
+            basicRecipeDefinition.Turbulence.WaterRatio = 0.42;
+            basicRecipeDefinition.Turbulence.Flow = 8;
+            basicRecipeDefinition.Turbulence.Temperature = 93;
+            basicRecipeDefinition.Turbulence.PulseDelay = 10;
+            basicRecipeDefinition.Turbulence.NumberOfPulses = 4;
+            basicRecipeDefinition.Turbulence.PhaseDelay = 6;
+
+            basicRecipeDefinition.Development.Flow = 5;
+            basicRecipeDefinition.Development.Temperature = 91;
+            basicRecipeDefinition.Development.PulseDelay = 0;
+            basicRecipeDefinition.Development.NumberOfPulses = 1;
+        }
+
+        protected override double CalculateFlatBloomDelay(double bloomVolume)
+        {
+            return BloomDelayTimeCalculationService.CalculateBoldFlatBloomDelay(bloomVolume);
+        }
+
+        protected override double CalculateVBloomDelay(double bloomVolume)
+        {
+            return BloomDelayTimeCalculationService.CalculateBoldVBloomDelay(bloomVolume);
+        }
+
+        protected override double CalculateFlatTurbulencePulseDelay(double pulseVolume)
+        {
+           return TurbulencePulseDelayCalculationService.CalculateBoldFlatPulseDelay(pulseVolume);
+        }
+
+        protected override double CalculateVTurbulencePulseDelay(double pulseVolume)
+        {
+            return TurbulencePulseDelayCalculationService.CalculateBoldVPulseDelay(pulseVolume);
+        }
+
+        protected override double CalculateFlatTurbulencePhaseDelay(double pulseDelay)
+        {
+           return TurbulencePhaseDelayCalculationService.CalculateBoldFlatPhaseDelay(pulseDelay);
+        }
+
+        protected override double CalculateVTurbulencePhaseDelay(double pulseDelay)
+        {
+            return TurbulencePhaseDelayCalculationService.CalculateBoldVPhaseDelay(pulseDelay);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Tone.Recipe.Creation.Basic.Models;
+
+public enum BasicRecipeTypes
+{
+    mild,
+    medium,
+    bold,
+    xtrabold
+}

@@ -1,0 +1,39 @@
+using Tone.Recipe.Creation.Basic.Models;
+using Tone.Recipe.Creation.Basic.Touch04.Tea.Service;
+
+namespace Tone.Recipe.Creation.Basic.Touch04.Tea
+{
+    public class TeaMildCreator : BasicTeaRecipeCreator
+    {
+        protected override void SetRecipeValues(BasicRecipeModel basicRecipeDefinition, double temperature)
+        {
+            basicRecipeDefinition.Bloom.WaterRatio = 3;
+            basicRecipeDefinition.Bloom.Temperature = temperature;
+            basicRecipeDefinition.Bloom.PulseDelay = 0;
+            basicRecipeDefinition.Bloom.NumberOfPulses = 1;
+
+            basicRecipeDefinition.Turbulence.WaterRatio = 0.4;
+            basicRecipeDefinition.Turbulence.Temperature = temperature;
+            basicRecipeDefinition.Turbulence.NumberOfPulses = 3;
+
+            basicRecipeDefinition.Development.Temperature = temperature;
+            basicRecipeDefinition.Development.NumberOfPulses = 1;
+        }
+
+
+        protected override double CalculateBloomDelay(double totalVolume, double bloomVolume)
+        {
+            return BloomDelayTimeCalculationService.CalculateMildBloomDelay(totalVolume, bloomVolume);
+        }
+
+        protected override double CalculateTurbulencePulseDelay(double totalVolume, double pulseVolume)
+        {
+            return TurbulencePulseDelayCalculationService.CalculateMildPulseDelay(totalVolume, pulseVolume);
+        }
+
+        protected override double CalculateTurbulencePhaseDelay(double pulseDelay)
+        {
+            return TurbulencePhaseDelayCalculationService.CalculateMildPhaseDelay(pulseDelay);
+        }
+    }
+}

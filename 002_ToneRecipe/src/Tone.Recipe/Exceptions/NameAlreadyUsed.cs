@@ -1,0 +1,7 @@
+namespace Tone.Recipe.Exceptions
+{
+    public class NameAlreadyUsedException : Exception
+    {
+        public NameAlreadyUsedException() : base() { }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Tone.Recipe.Exceptions
+{
+    public class ToneRecipeNotExistingException : Exception
+    {
+        public ToneRecipeNotExistingException() : base() { }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Tone.Recipe.Models;
+
+public enum BeverageTypes
+{
+    coffee = 1,
+    tea = 2
+}

@@ -1,0 +1,7 @@
+namespace Tone.Recipe.Services.Interfaces
+{
+    public interface IBrewBasketRecommendationService
+    {
+        int GetBrewBasketRecommendation(int coffeeAmount);
+    }
+}

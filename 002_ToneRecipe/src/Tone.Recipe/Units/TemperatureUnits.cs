@@ -1,0 +1,7 @@
+namespace Tone.Recipe.Units;
+
+public enum TemperatureUnits
+{
+    celcius,
+    fahrenheit
+}

@@ -1,0 +1,7 @@
+namespace Tone.Recipe.Units;
+
+public enum VolumeUnits
+{
+    gram,
+    unze
+}

@@ -1,0 +1,9 @@
+namespace Tone.UI.MAUI.Views.Service.Controls;
+
+public partial class FlowAutoCalibrationView : ContentView
+{
+	public FlowAutoCalibrationView()
+	{
+		InitializeComponent();
+	}
+}

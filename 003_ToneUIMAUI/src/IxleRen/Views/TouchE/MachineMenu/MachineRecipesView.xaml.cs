@@ -1,0 +1,13 @@
+using Tone.Recipe;
+
+
+namespace Tone.UI.MAUI.Views.TouchE
+{
+	public partial class MachineRecipesView : ContentView
+	{
+        public MachineRecipesView()
+		{
+			InitializeComponent();
+		}
+    }
+}

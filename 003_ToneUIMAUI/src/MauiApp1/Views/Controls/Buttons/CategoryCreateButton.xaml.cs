@@ -1,0 +1,9 @@
+namespace Tone.UI.MAUI;
+
+public partial class CategoryCreateButton : ContentView
+{
+    public CategoryCreateButton()
+	{
+        this.InitializeComponent();
+    }
+}

@@ -1,0 +1,13 @@
+using Microsoft.Maui.Controls.Shapes;
+using Tone.UI.MAUI.Services.Settings;
+
+namespace Tone.UI.MAUI.Touch04
+{
+    public partial class PulseInput : ContentView
+    {
+        public PulseInput()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Runtime.CompilerServices;
+using Microsoft.Maui.Dispatching;
+using Microsoft.Maui.Graphics;
+using Microsoft.Maui.Layouts;
+using CommunityToolkit.Maui;
+
+namespace Tone.UI.MAUI.Views.TouchE.AdvancedMenu.Controls;
+
+public partial class DevelopmentInput : ContentView
+{
+	public DevelopmentInput()
+	{
+		InitializeComponent();
+	}
+}

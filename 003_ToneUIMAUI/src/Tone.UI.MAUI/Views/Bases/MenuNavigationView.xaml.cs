@@ -1,0 +1,9 @@
+namespace Tone.UI.MAUI.Views.Bases;
+
+public partial class MenuNavigationView : ContentView
+{
+    public MenuNavigationView()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,12 @@
+using Tone.Machine.Serialization;
+using Tone.UI.MAUI;
+
+namespace Tone.UI.MAUI.Views.Bases.RecipeSelection;
+
+public partial class AdvancedRecipeSelectionView : ContentView
+{
+    public AdvancedRecipeSelectionView()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,12 @@
+using Microsoft.Maui;
+using Microsoft.Maui.Controls;
+
+namespace Tone.UI.MAUI;
+
+public partial class RecipeSelectionButton : ContentView
+{
+    public RecipeSelectionButton()
+    {
+        InitializeComponent();
+    }
+}

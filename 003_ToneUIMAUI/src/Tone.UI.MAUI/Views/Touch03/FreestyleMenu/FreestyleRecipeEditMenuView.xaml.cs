@@ -1,0 +1,15 @@
+using CommunityToolkit.Maui;
+using CommunityToolkit.Maui.Core;
+using Microsoft.Maui.Controls.Shapes;
+using Tone.Machine;
+using Tone.Recipe;
+
+namespace Tone.UI.MAUI;
+
+public partial class FreestyleRecipeEditMenuView : ContentView
+{
+    public FreestyleRecipeEditMenuView()
+    {
+        InitializeComponent();
+    }
+}

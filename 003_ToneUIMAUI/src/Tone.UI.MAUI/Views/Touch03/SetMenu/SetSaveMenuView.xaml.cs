@@ -1,0 +1,12 @@
+using CommunityToolkit.Maui.Extensions;
+using System.Runtime.CompilerServices;
+
+namespace Tone.UI.MAUI;
+
+public partial class SetSaveMenuView : ContentView
+{
+	public SetSaveMenuView()
+	{
+		InitializeComponent();
+	}
+}

@@ -1,0 +1,11 @@
+namespace Tone.UI.MAUI
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SetSelectMenuView : ContentView
+	{
+		public SetSelectMenuView()
+		{
+			InitializeComponent ();
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using Microsoft.Maui;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Shapes;
+using Microsoft.Maui.Controls.Xaml;
+
+namespace Tone.UI.MAUI
+{
+    public partial class BasicRecipeCreateButton : ContentView
+    {
+        public BasicRecipeCreateButton()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Tone.UI.MAUI;
+public partial class FreestylePulseButton : ContentView
+{
+	public FreestylePulseButton()
+	{
+		InitializeComponent();
+	}
+}

@@ -1,0 +1,8 @@
+namespace Tone.UI.MAUI;
+public partial class ImportButton : ContentView
+{
+	public ImportButton()
+	{
+		InitializeComponent();
+	}
+}

@@ -1,0 +1,11 @@
+using Microsoft.Maui.Controls.Shapes;
+
+namespace Tone.UI.MAUI;
+	
+public partial class BasicRecipeCreationView : ContentView	
+{
+	public BasicRecipeCreationView()
+	{
+		InitializeComponent();
+	}
+}

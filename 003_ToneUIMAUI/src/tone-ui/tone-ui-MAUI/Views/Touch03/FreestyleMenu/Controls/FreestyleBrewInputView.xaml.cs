@@ -1,0 +1,13 @@
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Graphics;
+
+namespace Tone.UI.MAUI
+{
+    public partial class FreestyleBrewInputView : ContentView
+    {
+        public FreestyleBrewInputView()
+        {
+            InitializeComponent();
+        }
+    }
+}
