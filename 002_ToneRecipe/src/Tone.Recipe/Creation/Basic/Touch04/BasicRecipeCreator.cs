@@ -22,20 +22,20 @@ namespace Tone.Recipe.Creation.Basic.Touch04
             Touch04Recipe advancedRecipe = new Touch04Recipe
                 (
                     name: input.FileName,
-                    version: 0,
-                    volume: (int)input.Volume,
-                    type: input.RecipeType,
+                    number: 0,
+                    totalVolumeInMl: (int)input.Volume,
+                    recipeType: input.RecipeType,
                     dilutionVolume: (float)input.DilutionVolume,
-                    dilutionTemperature: (float)input.DilutionTemperature,
+                    dilutionTemperatureInK: (float)input.DilutionTemperature,
                     dilutionMode: DilutionModes.during,
-                    postDilutionVolume: 0,
-                    postDilutionTemperature: 0,
-                    postDilutionMode: DilutionModes.none,
-                    dripTime: DripTimeCalculator.GetDripTime(),
+                    bypassVolume: 0,
+                    bypassTemperatureInK: 0,
+                    bypassMode: DilutionModes.none,
+                    baseDripTimeInS: DripTimeCalculator.GetDripTime(),
                     additionalDripTime: input.AdditionalDripTime,
                     groundCoffee: (float)input.GroundCoffee,
-                    brewLevel: 0,
-                    vesselType: Models.VesselTypes.flat,
+                    brewBasketNumber: 0,
+                    vesselType: Tone.Recipe.Models.VesselTypes.flat,
                     dataPoints: datapoints
                 );
 
@@ -52,20 +52,20 @@ namespace Tone.Recipe.Creation.Basic.Touch04
             Touch04Recipe advancedRecipe = new Touch04Recipe
                 (
                     name: input.FileName,
-                    version: 0,
-                    volume: (int)input.Volume,
-                    type: input.RecipeType,
+                    number: 0,
+                    totalVolumeInMl: (int)input.Volume,
+                    recipeType: input.RecipeType,
                     dilutionVolume: 0,
-                    dilutionTemperature: 0,
+                    dilutionTemperatureInK: 0,
                     dilutionMode: DilutionModes.none,
-                    postDilutionVolume: 0,
-                    postDilutionTemperature: 0,
-                    postDilutionMode: DilutionModes.none,
-                    dripTime: 0,
+                    bypassVolume: 0,
+                    bypassTemperatureInK: 0,
+                    bypassMode: DilutionModes.none,
+                    baseDripTimeInS: 0,
                     additionalDripTime: 0,
                     groundCoffee: 12f,
-                    brewLevel: 0,
-                    vesselType: Models.VesselTypes.flat,
+                    brewBasketNumber: 0,
+                    vesselType: Tone.Recipe.Models.VesselTypes.flat,
                     dataPoints: datapoints
                 );
 

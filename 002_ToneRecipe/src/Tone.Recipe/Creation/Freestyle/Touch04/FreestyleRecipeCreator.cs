@@ -17,20 +17,20 @@ namespace Tone.Recipe.Creation.Freestyle.Touch04
             Touch04Recipe advancedRecipe = new Touch04Recipe
                 (
                     name: input.Name,
-                    version: 0,
-                    volume: (int)input.TotalVolume,
-                    type: input.RecipeType,
+                    number: 0,
+                    totalVolumeInMl: (int)input.TotalVolume,
+                    recipeType: input.RecipeType,
                     dilutionVolume: 0,
-                    dilutionTemperature: 0,
+                    dilutionTemperatureInK: 0,
                     dilutionMode: DilutionModes.none,
-                    postDilutionVolume: 0,
-                    postDilutionTemperature: 0,
-                    postDilutionMode: DilutionModes.none,
-                    dripTime: DripTimeCalculator.GetDripTime(),
+                    bypassVolume: 0,
+                    bypassTemperatureInK: 0,
+                    bypassMode: DilutionModes.none,
+                    baseDripTimeInS: DripTimeCalculator.GetDripTime(),
                     additionalDripTime: input.AdditionalDripTime,
                     groundCoffee: (float)input.GroundCoffee,
-                    brewLevel: 1,
-                    vesselType: Models.VesselTypes.flat,
+                    brewBasketNumber: 1,
+                    vesselType: Tone.Recipe.Models.VesselTypes.flat,
                     dataPoints: dataPoints
                 );
 
