@@ -16,7 +16,7 @@ namespace Tone.Recipe.Database.Services
 
         public static string[] GetNameOrderedDirectories(string path)
         {
-            return GetDirectoryNames(GetUnsortedDirectoryEntries(path).ToArray());
+            return GetDirectoryNames(GetUnsortedDirectoryEntries(path).OrderBy(entry => entry.Name).ToArray());
         }
 
         public static string[] GetTimeOrderedDirectories(string path)

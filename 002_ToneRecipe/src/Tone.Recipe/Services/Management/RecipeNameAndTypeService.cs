@@ -43,7 +43,7 @@ namespace Tone.Recipe.Services.Touch03
                     return RecipeTypes.coffeeMediumBasic;
                 case "coffee bold":
                     return RecipeTypes.coffeeBoldBasic;
-                case "coffee xbold":
+                case "coffee xtrabold":
                     return RecipeTypes.coffeeXtraBoldBasic;
                 case "tea mild":
                     return RecipeTypes.teaMildBasic;

@@ -53,15 +53,15 @@ public class AdvancedRecipeDatapointCreator
     {
         double pulseDuration = developementInput.Volume / developementInput.Flow / developementInput.Pulses;
 
-        dataPoints.Add(Touch03DataPointCreator.CreateDataPoint(developementInput.PhaseDelay, 0, 0, "developement"));
+        dataPoints.Add(Touch03DataPointCreator.CreateDataPoint(developementInput.PhaseDelay, 0, 0, "extraction"));
 
         for (int i = 0; i < developementInput.Pulses; i++)
         {
-            dataPoints.Add(Touch03DataPointCreator.CreateDataPoint(pulseDuration, developementInput.Flow, developementInput.Temperature, "developement"));
+            dataPoints.Add(Touch03DataPointCreator.CreateDataPoint(pulseDuration, developementInput.Flow, developementInput.Temperature, "extraction"));
 
             if (i < developementInput.Pulses - 1)
             {
-                dataPoints.Add(Touch03DataPointCreator.CreateDataPoint(developementInput.DelayTime, 0, 0, "developement"));
+                dataPoints.Add(Touch03DataPointCreator.CreateDataPoint(developementInput.DelayTime, 0, 0, "extraction"));
             }
         }
     }

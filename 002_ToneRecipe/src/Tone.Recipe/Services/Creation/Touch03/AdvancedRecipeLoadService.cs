@@ -15,7 +15,7 @@ namespace Tone.Recipe.Services.Touch03
                                                 recipe.BeverageType,
                                                 GetPhaseInput("bloom", recipe.DataPoints),
                                                 GetPhaseInput("turbulence", recipe.DataPoints),
-                                                GetPhaseInput("developement", recipe.DataPoints));
+                                                GetPhaseInput("extraction", recipe.DataPoints));
         }
 
         private static AdvancedRecipePhaseInputModel GetPhaseInput(string phase, Touch03DataPoint[] datapoints)

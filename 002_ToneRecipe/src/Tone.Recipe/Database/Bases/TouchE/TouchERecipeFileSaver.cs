@@ -1,0 +1,4 @@
+namespace Tone.Recipe.Database.Bases.TouchE
+{
+    public class TouchERecipeFileSaver : RecipeFileSaverBase { }
+}
