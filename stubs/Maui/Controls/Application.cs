@@ -1,7 +1,7 @@
 // Stand-in for Microsoft.Maui.Controls.Application: Current is the running application, MainPage its page.
 namespace Microsoft.Maui.Controls
 {
-    public class Application
+    public class Application : BindableObject
     {
         public static Application Current { get; set; }
 

@@ -2,7 +2,7 @@
 // answered by a line read from standard input ("y" or "yes" accepts; anything else or end of input cancels).
 namespace Microsoft.Maui.Controls
 {
-    public class Page
+    public class Page : VisualElement
     {
         public Task DisplayAlert(string title, string message, string cancel)
         {
