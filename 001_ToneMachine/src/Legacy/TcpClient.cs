@@ -58,7 +58,7 @@ namespace Tone.Machine.Legacy
                 // send hash value of the received radome code to device:
                 uint resValue = 0;
 
-                resValue = (uint)MurMurHash3.Hash(new MemoryStream(challenge));
+                resValue = Tone.Machine.New.Hasher.CreateHash(challenge);
 
                 if (tracePrint)
                     Console.WriteLine("Created hash value: {0}", resValue);

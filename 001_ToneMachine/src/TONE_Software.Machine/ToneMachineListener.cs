@@ -2,7 +2,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 
-using Tone.Machine.New.Connection;
+using Tone.Machine.New;
 
 namespace Tone.Machine.New
 {

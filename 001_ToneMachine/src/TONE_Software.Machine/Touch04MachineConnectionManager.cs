@@ -1,4 +1,4 @@
-using Tone.Machine.New.Connection;
+using Tone.Machine.New;
 using Tone.Machine.New.Parameters;
 using Tone.Machine.New.Parameters.Touch04;
 
@@ -181,7 +181,10 @@ namespace Tone.Machine.New
                     RefreshConnection(discoveredMachine);
                 }
 
-                mMachineConnections[machineId].LastDiscoveryTime = DateTimeOffset.UtcNow;
+                if (mMachineConnections.ContainsKey(machineId))
+                {
+                    mMachineConnections[machineId].LastDiscoveryTime = DateTimeOffset.UtcNow;
+                }
             }
         }
 

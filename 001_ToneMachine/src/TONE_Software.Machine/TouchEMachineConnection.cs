@@ -1,4 +1,4 @@
-using Tone.Machine.New.Connection;
+using Tone.Machine.New;
 using Tone.Machine.New.Parameters;
 using Tone.Recipe.Models.TouchE;
 

@@ -180,7 +180,7 @@ namespace Tone.Machine.Legacy
             mPhaseConfiguration = ReceivePhaseConfiguration();
         }
 
-        public int SetRecipe(Recipe.Recipe recipe)
+        public int SetRecipe(Recipe recipe)
         {
             byte[] recipeData = recipe.ToRaw();
 

@@ -57,6 +57,13 @@ public class Touch03MachineManager : ToneMachineManagerBase
 		}
 	}
 
+	public override Task SendAsync(
+		string serialNumber,
+		SerialNumberParameter newSerialNumber)
+	{
+		return Task.Run(() => Send(serialNumber, newSerialNumber));
+	}
+
 	public override async Task SendAsync(
 		string serialNumber,
 		NameParameter name)
@@ -319,10 +326,10 @@ public class Touch03MachineManager : ToneMachineManagerBase
 				"N/A",
 				0,
 				0,
-				RecipeTypes.Normal,
+				RecipeTypes.coffeeAdvanced,
 				0,
-				VesselTypes.Mug,
-				BeverageTypes.Coffee,
+				VesselTypes.none,
+				BeverageTypes.coffee,
 				null);
 		}
 

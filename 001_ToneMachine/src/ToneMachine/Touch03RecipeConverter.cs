@@ -80,9 +80,9 @@ public class Touch03RecipeConverter
 
         int convertedVesselType = recipe.VesselType switch
         {
-            VesselTypes.Mug => 0,
-            VesselTypes.Cup => 1,
-            VesselTypes.Travel => 2,
+            VesselTypes.none => 0,
+            VesselTypes.flat => 1,
+            VesselTypes.v => 2,
             _ => 0
         };
         raw[i++] = (byte)((convertedVesselType >> 8) & 0xff);   // highbyte of vessel type
@@ -90,8 +90,8 @@ public class Touch03RecipeConverter
 
         int convertedBeverageType = recipe.BeverageType switch
         {
-            BeverageTypes.Coffee => 1,
-            BeverageTypes.Tea => 2,
+            BeverageTypes.coffee => 1,
+            BeverageTypes.tea => 2,
             _ => 0
         };
         raw[i++] = (byte)((convertedBeverageType >> 8) & 0xff);   // highbyte of beverage type
@@ -166,10 +166,10 @@ public class Touch03RecipeConverter
 
         return type switch
         {
-            0 => VesselTypes.Mug,
-            1 => VesselTypes.Cup,
-            2 => VesselTypes.Travel,
-            _ => VesselTypes.Mug,
+            0 => VesselTypes.none,
+            1 => VesselTypes.flat,
+            2 => VesselTypes.v,
+            _ => VesselTypes.none,
         };
     }
 
@@ -179,9 +179,9 @@ public class Touch03RecipeConverter
 
         return type switch
         {
-            1 => BeverageTypes.Coffee,
-            2 => BeverageTypes.Tea,
-            _ => BeverageTypes.Coffee,
+            1 => BeverageTypes.coffee,
+            2 => BeverageTypes.tea,
+            _ => BeverageTypes.coffee,
         };
     }
 

@@ -54,6 +54,13 @@ public class Touch04MachineManager : ToneMachineManagerBase
         }
     }
 
+    public override void Send(
+        string machineIdentifier,
+        SerialNumberParameter serialNumber)
+    {
+        SendAsync(machineIdentifier, serialNumber).Wait();
+    }
+
     public override async Task SendAsync(
         string machineIdentifier,
         SerialNumberParameter serialNumber)
@@ -150,6 +157,13 @@ public class Touch04MachineManager : ToneMachineManagerBase
                 set);
             mMachines[machineIdentifier].SetName = set.Name;
         }
+    }
+
+    public override Task SendAsync(
+        string machineIdentifier,
+        DecalcifyTrackingParameter decalcifyInfo)
+    {
+        throw new NotSupportedException();
     }
 
     public async Task SendAsync(

@@ -29,7 +29,7 @@ namespace Tone.Machine.New
         /// <summary>
         /// The client we are using for a connection. 
         /// </summary>
-        private TcpClient mClient;
+        private System.Net.Sockets.TcpClient mClient;
 
         /// <summary>
         /// The network stream of connected socket.
@@ -139,7 +139,7 @@ namespace Tone.Machine.New
         /// <param name="receiveTimeout"></param>
         private void SetupClient(string ipAddress, int port, int receiveTimeout = 3000)
         {
-            mClient = new TcpClient(ipAddress, port)
+            mClient = new System.Net.Sockets.TcpClient(ipAddress, port)
             {
                 ReceiveTimeout = receiveTimeout
             };
