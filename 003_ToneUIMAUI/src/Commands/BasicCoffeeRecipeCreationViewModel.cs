@@ -203,7 +203,7 @@ public class BasicCoffeeRecipeCreationViewModel : BaseViewModel
 
         VolumeValueInput = new ValueInputViewModel();
         VolumeValueInput.InputChanged += ValidateVolumeInput;
-        VolumeValueInput.Unit = UnitConverter.ToString(VolumeUnits.oz);
+        VolumeValueInput.Unit = UnitConverter.ToString(VolumeUnits.unze);
 
         VolumeDecreaseButton = new ClickButtonViewModel("-");
         VolumeDecreaseButton.Clicked += DecreaseVolume;
@@ -381,8 +381,8 @@ public class BasicCoffeeRecipeCreationViewModel : BaseViewModel
     {
         double volume = Convert.ToDouble(VolumeValueInput.Value);
 
-        if (UnitManager.Instance.VolumeUnit == VolumeUnits.oz)
-            volume = UnitValueConverter.ConvertVolumeValue(volume, VolumeUnits.ml);
+        if (UnitManager.Instance.VolumeUnit == VolumeUnits.unze)
+            volume = UnitValueConverter.ConvertVolumeValue(volume, VolumeUnits.gram);
 
         int convertedVolume = (int)Math.Round(volume, 0);
         VesselTypes vessel = GetSelectedVessel();
@@ -412,9 +412,9 @@ public class BasicCoffeeRecipeCreationViewModel : BaseViewModel
     VesselTypes GetSelectedVessel()
     {
         if (VFilterSelector.IsSelected == true)
-            return VesselTypes.V_Filter;
+            return VesselTypes.v;
         else
-            return VesselTypes.Flat_Filter;
+            return VesselTypes.flat;
     }
 
     void CloseButtonClicked()

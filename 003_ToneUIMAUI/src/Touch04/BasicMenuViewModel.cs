@@ -214,21 +214,21 @@ namespace Tone.UI.MAUI.Touch04
         {
             BasicRecipes = basicRecipes;
             mRecipeFileManager = recipeFileManager;
-            CoffeeMildButton = new BasicRecipeCreateButtonViewModel(RecipeTypes.CoffeeMild, "create coffee mild", false);
-            CoffeeMediumButton = new BasicRecipeCreateButtonViewModel(RecipeTypes.CoffeeMedium, "create coffee medium", false);
-            CoffeeBoldButton = new BasicRecipeCreateButtonViewModel(RecipeTypes.CoffeeBold, "create coffee bold", false);
-            CoffeeXtraBoldButton = new BasicRecipeCreateButtonViewModel(RecipeTypes.CoffeeXtraBold, "create coffee xtrabold", false);
-            TeaMildButton = new BasicRecipeCreateButtonViewModel(RecipeTypes.TeaMild, "create tea mild", false);
-            TeaMediumButton = new BasicRecipeCreateButtonViewModel(RecipeTypes.TeaMedium, "create tea medium", false);
-            TeaBoldButton = new BasicRecipeCreateButtonViewModel(RecipeTypes.TeaBold, "create tea bold", false);
+            CoffeeMildButton = new BasicRecipeCreateButtonViewModel(RecipeTypes.coffeeMildBasic, "create coffee mild", false);
+            CoffeeMediumButton = new BasicRecipeCreateButtonViewModel(RecipeTypes.coffeeMediumBasic, "create coffee medium", false);
+            CoffeeBoldButton = new BasicRecipeCreateButtonViewModel(RecipeTypes.coffeeBoldBasic, "create coffee bold", false);
+            CoffeeXtraBoldButton = new BasicRecipeCreateButtonViewModel(RecipeTypes.coffeeXtraBoldBasic, "create coffee xtrabold", false);
+            TeaMildButton = new BasicRecipeCreateButtonViewModel(RecipeTypes.teaMildBasic, "create tea mild", false);
+            TeaMediumButton = new BasicRecipeCreateButtonViewModel(RecipeTypes.teaMediumBasic, "create tea medium", false);
+            TeaBoldButton = new BasicRecipeCreateButtonViewModel(RecipeTypes.teaBoldBasic, "create tea bold", false);
             mButtons = new Dictionary<RecipeTypes, BasicRecipeCreateButtonViewModel>();
-            mButtons[RecipeTypes.CoffeeMild] = CoffeeMildButton;
-            mButtons[RecipeTypes.CoffeeMedium] = CoffeeMediumButton;
-            mButtons[RecipeTypes.CoffeeBold] = CoffeeBoldButton;
-            mButtons[RecipeTypes.CoffeeXtraBold] = CoffeeXtraBoldButton;
-            mButtons[RecipeTypes.TeaMild] = TeaMildButton;
-            mButtons[RecipeTypes.TeaMedium] = TeaMediumButton;
-            mButtons[RecipeTypes.TeaBold] = TeaBoldButton;
+            mButtons[RecipeTypes.coffeeMildBasic] = CoffeeMildButton;
+            mButtons[RecipeTypes.coffeeMediumBasic] = CoffeeMediumButton;
+            mButtons[RecipeTypes.coffeeBoldBasic] = CoffeeBoldButton;
+            mButtons[RecipeTypes.coffeeXtraBoldBasic] = CoffeeXtraBoldButton;
+            mButtons[RecipeTypes.teaMildBasic] = TeaMildButton;
+            mButtons[RecipeTypes.teaMediumBasic] = TeaMediumButton;
+            mButtons[RecipeTypes.teaBoldBasic] = TeaBoldButton;
             foreach (var button in mButtons)
             {
                 button.Value.Clicked += (RecipeTypes recipeType) => BasicRecipeButtonClicked(recipeType);
@@ -303,12 +303,12 @@ namespace Tone.UI.MAUI.Touch04
 
         private void OpenRecipeCreation(RecipeTypes recipeType)
         {
-            if (recipeType == RecipeTypes.CoffeeMild || recipeType == RecipeTypes.CoffeeMedium || recipeType == RecipeTypes.CoffeeBold || recipeType == RecipeTypes.CoffeeXtraBold)
+            if (recipeType == RecipeTypes.coffeeMildBasic || recipeType == RecipeTypes.coffeeMediumBasic || recipeType == RecipeTypes.coffeeBoldBasic || recipeType == RecipeTypes.coffeeXtraBoldBasic)
             {
                 BasicTeaRecipeCreation.Close();
                 BasicCoffeeRecipeCreation.Open(recipeType, RecipeTypeToCategoryService.GetCategory(recipeType));
             }
-            else if (recipeType == RecipeTypes.TeaMild || recipeType == RecipeTypes.TeaMedium || recipeType == RecipeTypes.TeaBold)
+            else if (recipeType == RecipeTypes.teaMildBasic || recipeType == RecipeTypes.teaMediumBasic || recipeType == RecipeTypes.teaBoldBasic)
             {
                 BasicCoffeeRecipeCreation.Close();
                 BasicTeaRecipeCreation.Open(recipeType, RecipeTypeToCategoryService.GetCategory(recipeType));

@@ -4,11 +4,8 @@ using Tone.Recipe.Services.Touch04;
 using Tone.UI.MAUI.Models.Freestyle.Touch04;
 using Tone.UI.MAUI.Services.Freestyle;
 using Tone.UI.MAUI.Services.Freestyle.Touch04;
-using Tone.UI.MAUI.ViewModels.Bases.Menus;
 using Tone.UI.MAUI.ViewModels.Touch04.Base.Interfaces;
 using Tone.UI.MAUI.ViewModels.Touch04.Base.Menus;
-using Tone.UI.MAUI.ViewModels.Touch04.ClickButton;
-using Tone.UI.MAUI.ViewModels.Touch04.SelectionButton;
 using Tone.Recipe.Creation.Freestyle.Touch04;
 using Tone.Recipe.Database.Freestyle;
 using System.Threading.Tasks;
@@ -177,7 +174,7 @@ public class FreestyleMenuViewModel : MenuViewModel, IRecipeSaveMenuObserver
         SaveRecipeButton.Clicked += ManageSaveMenu;
 
         //Save Recipe Menu
-        RecipeSaveMenu = new(this, pathService.FreestyleRecipeLocation, RecipeTypes.freestyleColdBrew, RecipeTypes.freestyleMixedBrew);
+        RecipeSaveMenu = new(this, pathService.FreestyleRecipeLocation, RecipeTypes.coffeeFreestyle, RecipeTypes.teaFreestyle);
         RecipeSaveMenu.Closed += () => SaveRecipeButton.IsSelected = false;
 
         //Edit Recipe Menu
@@ -430,7 +427,7 @@ public class FreestyleMenuViewModel : MenuViewModel, IRecipeSaveMenuObserver
         FreestyleBrewInput.GroundCoffee.Value = input.GroundCoffee.ToString();
         FreestyleBrewInput.DripTime.Value = input.AdditionalDripTime.ToString();
         RecipeSaveMenu.RecipeInfoInput.Name = input.Name;
-        if (input.RecipeType == RecipeTypes.freestyleColdBrew)
+        if (input.RecipeType == RecipeTypes.coffeeFreestyle)
         {
             RecipeSaveMenu.RecipeInfoInput.LeftRecipeTypeButton.IsSelected = true;
             RecipeSaveMenu.RecipeInfoInput.RightRecipeTypeButton.IsSelected = false;

@@ -1,4 +1,7 @@
-// Stand-in for Microsoft.Maui.Controls.Application: Current is the running application, MainPage its page.
+// Stand-in for Microsoft.Maui.Controls.Application: Current is the running application, MainPage its page,
+// Dispatcher runs what is dispatched to it.
+using Microsoft.Maui.Dispatching;
+
 namespace Microsoft.Maui.Controls
 {
     public class Application
@@ -6,6 +9,8 @@ namespace Microsoft.Maui.Controls
         public static Application Current { get; set; }
 
         public Page MainPage { get; set; }
+
+        public IDispatcher Dispatcher { get; } = new Dispatcher();
 
         public Application()
         {

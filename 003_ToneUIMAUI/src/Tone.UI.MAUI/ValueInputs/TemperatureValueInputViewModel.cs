@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Views;
 using Tone.Recipe.Units;
 using Tone.UI.MAUI.Services;
 
@@ -139,9 +138,9 @@ public class TemperatureValueInputViewModel : BaseViewModel
 
     private double GetTemperatureInCelsius()
     {
-        if (UnitManager.Instance.TemperatureUnit == TemperatureUnits.Fahrenheit)
+        if (UnitManager.Instance.TemperatureUnit == TemperatureUnits.fahrenheit)
         {
-            return UnitValueConverter.ConvertTemperatueValue(double.Parse(Value), TemperatureUnits.Celsius);
+            return UnitValueConverter.ConvertTemperatueValue(double.Parse(Value), TemperatureUnits.celcius);
         }
 
         return double.Parse(Value);
@@ -151,9 +150,9 @@ public class TemperatureValueInputViewModel : BaseViewModel
     {
         mIsUpdating = true;
 
-        if (UnitManager.Instance.TemperatureUnit == TemperatureUnits.Fahrenheit)
+        if (UnitManager.Instance.TemperatureUnit == TemperatureUnits.fahrenheit)
         {
-            Value = UnitValueConverter.ConvertTemperatueValue(temperature, TemperatureUnits.Fahrenheit).ToString();
+            Value = UnitValueConverter.ConvertTemperatueValue(temperature, TemperatureUnits.fahrenheit).ToString();
         }
         else
         {
@@ -178,13 +177,13 @@ public class TemperatureValueInputViewModel : BaseViewModel
 
             var celsiusTemperature = double.Parse(Value);
 
-            if (temperatureUnit == TemperatureUnits.Fahrenheit)
+            if (temperatureUnit == TemperatureUnits.fahrenheit)
             {
-                Value = UnitValueConverter.ConvertTemperatueValue(celsiusTemperature, TemperatureUnits.Fahrenheit).ToString();
+                Value = UnitValueConverter.ConvertTemperatueValue(celsiusTemperature, TemperatureUnits.fahrenheit).ToString();
             }
             else
             {
-                Value = UnitValueConverter.ConvertTemperatueValue(celsiusTemperature, TemperatureUnits.Celsius).ToString();
+                Value = UnitValueConverter.ConvertTemperatueValue(celsiusTemperature, TemperatureUnits.celcius).ToString();
             }
 
             mIsUpdating = false;

@@ -146,9 +146,9 @@ public class VolumeValueInputViewModel : BaseViewModel
 
         if (IsInputValid)
         {
-            if (UnitManager.Instance.VolumeUnit == VolumeUnits.Oz)
+            if (UnitManager.Instance.VolumeUnit == VolumeUnits.unze)
             {
-                return UnitValueConverter.ConvertVolumeValue(double.Parse(Value), VolumeUnits.Ml);
+                return UnitValueConverter.ConvertVolumeValue(double.Parse(Value), VolumeUnits.gram);
             }
             
             return double.Parse(Value);
@@ -161,9 +161,9 @@ public class VolumeValueInputViewModel : BaseViewModel
     {
         mIsUpdating = true;
         
-        if (UnitManager.Instance.VolumeUnit == VolumeUnits.Oz)
+        if (UnitManager.Instance.VolumeUnit == VolumeUnits.unze)
         {
-            Value = UnitValueConverter.ConvertVolumeValue(volume, VolumeUnits.Oz).ToString();
+            Value = UnitValueConverter.ConvertVolumeValue(volume, VolumeUnits.unze).ToString();
         }
         else
         {
@@ -188,13 +188,13 @@ public class VolumeValueInputViewModel : BaseViewModel
 
             var volumeInMl = double.Parse(Value);
 
-            if (volumeUnit == VolumeUnits.Oz)
+            if (volumeUnit == VolumeUnits.unze)
             {
-                Value = UnitValueConverter.ConvertVolumeValue(volumeInMl, VolumeUnits.Oz).ToString();
+                Value = UnitValueConverter.ConvertVolumeValue(volumeInMl, VolumeUnits.unze).ToString();
             }
             else
             {
-                Value = UnitValueConverter.ConvertVolumeValue(volumeInMl, VolumeUnits.Ml).ToString();
+                Value = UnitValueConverter.ConvertVolumeValue(volumeInMl, VolumeUnits.gram).ToString();
             }
             
             mIsUpdating = false;

@@ -57,7 +57,7 @@ public class BeverageTypeSelectorViewModel: BaseViewModel
     {
         SelectedBeverageType = bevarageType;
         
-        if (SelectedBeverageType == BeverageTypes.Coffee)
+        if (SelectedBeverageType == BeverageTypes.coffee)
         {
             CoffeeButton= new SelectionButtonViewModel("coffee", true);
             TeaButton = new SelectionButtonViewModel("tea", false);
@@ -82,7 +82,7 @@ public class BeverageTypeSelectorViewModel: BaseViewModel
     /// <param name="button"></param>
     private void CoffeeSelected(SelectionButtonViewModel button)
     {
-        SelectedBeverageType = BeverageTypes.Coffee;
+        SelectedBeverageType = BeverageTypes.coffee;
         TeaButton.IsSelected = false;
     }
 
@@ -94,7 +94,7 @@ public class BeverageTypeSelectorViewModel: BaseViewModel
     /// <param name="button"></param>
     private void TeaSelected(SelectionButtonViewModel button)
     {
-        SelectedBeverageType = BeverageTypes.Tea;
+        SelectedBeverageType = BeverageTypes.tea;
         CoffeeButton.IsSelected = false;
     }
 }

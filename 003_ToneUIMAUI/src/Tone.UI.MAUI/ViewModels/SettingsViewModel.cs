@@ -138,14 +138,14 @@ internal class SettingsViewModel : MenuViewModel
     /// </summary>
     private void InitVolumeUnit()
     {
-        if (SettingsManager.Instance.VolumeUnit == VolumeUnits.Ml)
+        if (SettingsManager.Instance.VolumeUnit == VolumeUnits.gram)
         {
-            UnitManager.Instance.VolumeUnit = VolumeUnits.Ml;
+            UnitManager.Instance.VolumeUnit = VolumeUnits.gram;
             VolumeUnitSelector.IsLeft = true;
         }
         else
         {
-            UnitManager.Instance.VolumeUnit = VolumeUnits.Oz;
+            UnitManager.Instance.VolumeUnit = VolumeUnits.unze;
             VolumeUnitSelector.IsLeft = false;
         }
     }
@@ -155,14 +155,14 @@ internal class SettingsViewModel : MenuViewModel
     /// </summary>
     private void InitTemperatureUnit()
     {
-        if (SettingsManager.Instance.TemperatureUnit == TemperatureUnits.Celsius)
+        if (SettingsManager.Instance.TemperatureUnit == TemperatureUnits.celcius)
         {
-            UnitManager.Instance.TemperatureUnit = TemperatureUnits.Celsius;
+            UnitManager.Instance.TemperatureUnit = TemperatureUnits.celcius;
             TemperatueUnitSelector.IsLeft = true;
         }
         else
         {
-            UnitManager.Instance.TemperatureUnit = TemperatureUnits.Fahrenheit; ;
+            UnitManager.Instance.TemperatureUnit = TemperatureUnits.fahrenheit; ;
             TemperatueUnitSelector.IsLeft = false;
         }
     }
@@ -172,8 +172,8 @@ internal class SettingsViewModel : MenuViewModel
     /// </summary>
     private void UpdateVolumeUnitToMl()
     {
-        UnitManager.Instance.VolumeUnit = VolumeUnits.Ml;
-        SettingsManager.Instance.VolumeUnit = VolumeUnits.Ml;
+        UnitManager.Instance.VolumeUnit = VolumeUnits.gram;
+        SettingsManager.Instance.VolumeUnit = VolumeUnits.gram;
     }
 
     /// <summary>
@@ -181,8 +181,8 @@ internal class SettingsViewModel : MenuViewModel
     /// </summary>
     private void UpdateVolumeUnitToOz()
     {
-        UnitManager.Instance.VolumeUnit = VolumeUnits.Oz;
-        SettingsManager.Instance.VolumeUnit = VolumeUnits.Oz;
+        UnitManager.Instance.VolumeUnit = VolumeUnits.unze;
+        SettingsManager.Instance.VolumeUnit = VolumeUnits.unze;
     }
 
     /// <summary>
@@ -190,8 +190,8 @@ internal class SettingsViewModel : MenuViewModel
     /// </summary>
     private void UpdateTemperatureUnitToCelcius()
     {
-        UnitManager.Instance.TemperatureUnit = TemperatureUnits.Celsius;
-        SettingsManager.Instance.TemperatureUnit = TemperatureUnits.Celsius;
+        UnitManager.Instance.TemperatureUnit = TemperatureUnits.celcius;
+        SettingsManager.Instance.TemperatureUnit = TemperatureUnits.celcius;
     }
 
     /// <summary>
@@ -199,7 +199,7 @@ internal class SettingsViewModel : MenuViewModel
     /// </summary>
     private void UpdateTemperatureUnitToFahrenheit()
     {
-        UnitManager.Instance.TemperatureUnit = TemperatureUnits.Fahrenheit;
-        SettingsManager.Instance.TemperatureUnit = TemperatureUnits.Fahrenheit;
+        UnitManager.Instance.TemperatureUnit = TemperatureUnits.fahrenheit;
+        SettingsManager.Instance.TemperatureUnit = TemperatureUnits.fahrenheit;
     }
 }

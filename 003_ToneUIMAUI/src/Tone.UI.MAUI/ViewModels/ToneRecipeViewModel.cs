@@ -1,5 +1,4 @@
 using System;
-using CommunityToolkit.Maui.Extensions;
 using Tone.Recipe.Models;
 using Tone.Recipe.Services;
 using Tone.UI.MAUI.Models;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Tone.UI.MAUI.Services.Components;
 
 namespace Tone.UI.MAUI
 {

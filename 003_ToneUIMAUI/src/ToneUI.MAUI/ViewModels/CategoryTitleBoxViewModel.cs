@@ -2,7 +2,6 @@ using System;
 using Microsoft.Maui.Graphics;
 using Tone.UI.MAUI.Resources.Styles;
 using Tone.UI.MAUI.Services;
-using Tone.UI.MAUI.Services.Components;
 using Colors = Tone.UI.MAUI.Resources.Styles.Colors;
 
 namespace Tone.UI.MAUI

@@ -2,7 +2,6 @@ using System;
 using Microsoft.Maui.Graphics;
 using Tone.UI.MAUI.Resources.Styles;
 using Tone.Recipe.Models;
-using Tone.UI.MAUI.Services.Components;
 using Tone.UI.MAUI.Services.Converter;
 using Tone.UI.MAUI;
 using Colors = Tone.UI.MAUI.Resources.Styles.Colors;

@@ -1,5 +1,4 @@
 using System;
-using Tone.UI.MAUI.Services.Components;
 
 namespace Tone.UI.MAUI
 {

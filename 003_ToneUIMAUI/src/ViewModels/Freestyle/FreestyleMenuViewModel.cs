@@ -242,7 +242,7 @@ namespace Tone.UI.MAUI
             }
             catch (NameAlreadyUsedException e)
             {
-                if(await App.Current.MainPage.DisplayAlert("Recipe already exists", "Recipe already exists. Do you want to overwrite?", "ok", "cancel"))
+                if(await Application.Current.MainPage.DisplayAlert("Recipe already exists", "Recipe already exists. Do you want to overwrite?", "ok", "cancel"))
                 {
                     OverwriteRecipe(category);
                     SaveFreestyleRecipeMenu.Close();
@@ -427,13 +427,13 @@ namespace Tone.UI.MAUI
 
         private RecipeTypes GetRecipeType()
         {
-            if (FreestyleBrewInput.BeverageTypeSelector.SelectedBeverageType == BeverageTypes.Tea)
+            if (FreestyleBrewInput.BeverageTypeSelector.SelectedBeverageType == BeverageTypes.tea)
             {
-                return RecipeTypes.TeaFreestyle;
+                return RecipeTypes.teaFreestyle;
             }
-            else if (FreestyleBrewInput.BeverageTypeSelector.SelectedBeverageType == BeverageTypes.Coffee)
+            else if (FreestyleBrewInput.BeverageTypeSelector.SelectedBeverageType == BeverageTypes.coffee)
             {
-                return RecipeTypes.CoffeeFreestyle;
+                return RecipeTypes.coffeeFreestyle;
             }
             else
             {

@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui;
 
 using System;
 using Tone.Recipe.Models;
@@ -497,23 +496,23 @@ public class BasicCoffeeRecipeCreationViewModel : BaseViewModel
         var groundCoffee = Convert.ToDouble(GroundCoffeeValueInput.Value);
 
         var brewingVolume = Convert.ToDouble(VolumeValueInput.Value);
-        if (UnitManager.Instance.VolumeUnit == VolumeUnits.Imperial)
+        if (UnitManager.Instance.VolumeUnit == VolumeUnits.unze)
         {
-            brewingVolume = UnitValueConverter.ConvertVolumeValue(brewingVolume, VolumeUnits.Metric);
+            brewingVolume = UnitValueConverter.ConvertVolumeValue(brewingVolume, VolumeUnits.gram);
         }
 
         var dilutionVolume = DilutionInput.GetDilutionVolumeInMl();
-        if (UnitManager.Instance.VolumeUnit == VolumeUnits.Imperial)
+        if (UnitManager.Instance.VolumeUnit == VolumeUnits.unze)
         {
-            dilutionVolume = UnitValueConverter.ConvertVolumeValue(dilutionVolume, VolumeUnits.Metric);
+            dilutionVolume = UnitValueConverter.ConvertVolumeValue(dilutionVolume, VolumeUnits.gram);
         }
 
         var temperature = DilutionInput.GetDilutionTemperature();
         if(temperature != 0)
         {
-            if (UnitManager.Instance.TemperatureUnit == TemperatureUnits.Imperial)
+            if (UnitManager.Instance.TemperatureUnit == TemperatureUnits.fahrenheit)
             {
-                temperature = UnitValueConverter.ConvertTemperatueValue(temperature, TemperatureUnits.Metric);
+                temperature = UnitValueConverter.ConvertTemperatueValue(temperature, TemperatureUnits.celcius);
             }
         }
         temperature = TemperatureConverter.ConvertCelsiusToKelvin(temperature);
@@ -584,9 +583,9 @@ public class BasicCoffeeRecipeCreationViewModel : BaseViewModel
 
     double CalculateTotalCoffeeAmount(double groundCoffee, double brewVolume)
     {
-        if (UnitManager.Instance.VolumeUnit == VolumeUnits.Imperial)
+        if (UnitManager.Instance.VolumeUnit == VolumeUnits.unze)
         {
-            brewVolume = UnitValueConverter.ConvertVolumeValue(brewVolume, VolumeUnits.Metric);
+            brewVolume = UnitValueConverter.ConvertVolumeValue(brewVolume, VolumeUnits.gram);
         }
 
         return (groundCoffee * brewVolume) / 1000;

@@ -36,13 +36,13 @@ namespace Tone.UI.MAUI.Services.Basic
         {
             switch (recipeType)
             {
-                case RecipeTypes.coffeeMild:
+                case RecipeTypes.coffeeMildBasic:
                     return "mild";
-                case RecipeTypes.coffeeMedium:
+                case RecipeTypes.coffeeMediumBasic:
                     return "medium";
-                case RecipeTypes.coffeeBold:
+                case RecipeTypes.coffeeBoldBasic:
                     return "bold";
-                case RecipeTypes.coffeeXtraBold:
+                case RecipeTypes.coffeeXtraBoldBasic:
                     return "xtrabold";
                 default:
                     throw new NotImplementedException();
@@ -53,9 +53,9 @@ namespace Tone.UI.MAUI.Services.Basic
         {
             switch (vessel)
             {
-                case VesselTypes.Flat:
+                case VesselTypes.flat:
                     return "flat";
-                case VesselTypes.Volume:
+                case VesselTypes.v:
                     return "v";
             }
             throw new NotImplementedException();

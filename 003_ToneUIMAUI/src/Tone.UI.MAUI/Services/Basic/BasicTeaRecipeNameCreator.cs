@@ -21,11 +21,11 @@ namespace Tone.UI.MAUI.Services.Basic
         {
             switch (recipeType)
             {
-                case RecipeTypes.teaMild:
+                case RecipeTypes.teaMildBasic:
                     return "mild";
-                case RecipeTypes.teaMedium:
+                case RecipeTypes.teaMediumBasic:
                     return "medium";
-                case RecipeTypes.teaBold:
+                case RecipeTypes.teaBoldBasic:
                     return "bold";
                 default:
                     throw new NotImplementedException();

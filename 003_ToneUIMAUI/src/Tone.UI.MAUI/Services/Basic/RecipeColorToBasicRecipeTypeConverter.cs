@@ -10,22 +10,22 @@ public class RecipeColorToBasicRecipeTypeConverter
         switch (recipeColor)
         {
             case RecipeColorTypes.coffeeMildBasicRecipe:
-                return BasicRecipeTypes.Mild;
+                return BasicRecipeTypes.mild;
             case RecipeColorTypes.teaMildBasicRecipe:
-                return BasicRecipeTypes.Mild;
+                return BasicRecipeTypes.mild;
 
             case RecipeColorTypes.coffeeMediumBasicRecipe:
-                return BasicRecipeTypes.Medium;
+                return BasicRecipeTypes.medium;
             case RecipeColorTypes.teaMediumBasicRecipe:
-                return BasicRecipeTypes.Medium;
+                return BasicRecipeTypes.medium;
 
             case RecipeColorTypes.coffeeBoldBasicRecipe:
-                return BasicRecipeTypes.Bold;
+                return BasicRecipeTypes.bold;
             case RecipeColorTypes.teaBoldBasicRecipe:
-                return BasicRecipeTypes.Bold;
+                return BasicRecipeTypes.bold;
 
             case RecipeColorTypes.coffeeXtraBoldBasicRecipe:
-                return BasicRecipeTypes.XtraBold;
+                return BasicRecipeTypes.xtrabold;
 
             default:
                 throw new NotImplementedException();

@@ -10,25 +10,25 @@ namespace Tone.UI.MAUI.Services.Converter
         {
             switch (categories)
             {
-                case RecipeTypes.coffeeMild:
+                case RecipeTypes.coffeeMildBasic:
                     return RecipeColorTypes.coffeeMildBasicRecipe;
 
-                case RecipeTypes.coffeeMedium:
+                case RecipeTypes.coffeeMediumBasic:
                     return RecipeColorTypes.coffeeMediumBasicRecipe;
 
-                case RecipeTypes.coffeeBold:
+                case RecipeTypes.coffeeBoldBasic:
                     return RecipeColorTypes.coffeeBoldBasicRecipe;
 
-                case RecipeTypes.coffeeXtraBold:
+                case RecipeTypes.coffeeXtraBoldBasic:
                     return RecipeColorTypes.coffeeXtraBoldBasicRecipe;
 
-                case RecipeTypes.teaMild:
+                case RecipeTypes.teaMildBasic:
                     return RecipeColorTypes.teaMildBasicRecipe;
 
-                case RecipeTypes.teaMedium:
+                case RecipeTypes.teaMediumBasic:
                     return RecipeColorTypes.teaMediumBasicRecipe;
 
-                case RecipeTypes.teaBold:
+                case RecipeTypes.teaBoldBasic:
                     return RecipeColorTypes.teaBoldBasicRecipe;
 
                 case RecipeTypes.coffeeAdvanced:

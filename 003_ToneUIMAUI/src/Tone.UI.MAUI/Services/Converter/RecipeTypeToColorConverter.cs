@@ -10,25 +10,25 @@ namespace Tone.UI.MAUI.Services.Converter
         {
             switch (recipeType)
             {
-                case RecipeTypes.coffeeMild:
+                case RecipeTypes.coffeeMildBasic:
                     return Colors.CoffeeMildBasic;
 
-                case RecipeTypes.coffeeMedium:
+                case RecipeTypes.coffeeMediumBasic:
                     return Colors.CoffeeMediumBasic;
 
-                case RecipeTypes.coffeeBold:
+                case RecipeTypes.coffeeBoldBasic:
                     return Colors.CoffeeBoldBasic;
 
-                case RecipeTypes.coffeeXtraBold:
+                case RecipeTypes.coffeeXtraBoldBasic:
                     return Colors.CoffeeXtraBoldBasic;
 
-                case RecipeTypes.teaMild:
+                case RecipeTypes.teaMildBasic:
                     return Colors.TeaMildBasic;
 
-                case RecipeTypes.teaMedium:
+                case RecipeTypes.teaMediumBasic:
                     return Colors.TeaMediumBasic;
 
-                case RecipeTypes.teaBold:
+                case RecipeTypes.teaBoldBasic:
                     return Colors.TeaBoldBasic;
 
                 case RecipeTypes.coffeeAdvanced:

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Globalization;
-using PropertyChanged;
 using Tone.UI.MAUI.Resources.Languages;
 
 namespace Tone.UI.MAUI.Services.Settings

@@ -8,17 +8,17 @@ namespace Tone.UI.MAUI.Services.Water
         {
             var name = "Water";
 
-            if (UnitManager.Instance.VolumeUnit == VolumeUnits.gramm)
+            if (UnitManager.Instance.VolumeUnit == VolumeUnits.gram)
             {
                 name += $" {volume}g";
             }
             else
             {
-                var ouncePerVolumeValue = UnitValueConverter.ConvertVolumeValue(volume, VolumeUnits.ounces);
+                var ouncePerVolumeValue = UnitValueConverter.ConvertVolumeValue(volume, VolumeUnits.unze);
                 name += $" {ouncePerVolumeValue}oz";
             }
 
-            if (UnitManager.Instance.TemperatureUnit == TemperatureUnits.celsius)
+            if (UnitManager.Instance.TemperatureUnit == TemperatureUnits.celcius)
             {
                 name += $" {temperature}";
             }

@@ -424,7 +424,7 @@ namespace Tone.UI.MAUI.Touch04
         {
             if(DilutionBypassSelector.IsLeft)
             {
-                return DilutionModes.off;
+                return DilutionModes.none;
             }
             else if (DilutionBypassModeSelector.IsLeft)
             {
@@ -432,7 +432,7 @@ namespace Tone.UI.MAUI.Touch04
             }
             else if (DilutionBypassModeSelector.IsMiddle)
             {
-                return DilutionModes.dynamic;
+                return DilutionModes.during;
             }
             else
             {
@@ -446,7 +446,7 @@ namespace Tone.UI.MAUI.Touch04
             {
                 DilutionBypassModeSelector.SelectLeft();
             }
-            else if (dilutionMode == DilutionModes.dynamic)
+            else if (dilutionMode == DilutionModes.during)
             {
                 DilutionBypassModeSelector.SelectMiddle();
             }
@@ -792,13 +792,13 @@ namespace Tone.UI.MAUI.Touch04
                 }
                 else
                 {
-                    if (UnitManager.Instance.VolumeUnit == VolumeUnits.Ml)
+                    if (UnitManager.Instance.VolumeUnit == VolumeUnits.gram)
                     {
                         DilutionBypassVolumeInfo = $"{Math.Round(GetDilutionVolumeInMl(), 1)}g";
                     }
                     else
                     {
-                        DilutionBypassVolumeInfo = $"{Math.Round(UnitValueConverter.ConvertVolumeValue(GetDilutionVolumeInMl(), VolumeUnits.Ounce),1)}oz";
+                        DilutionBypassVolumeInfo = $"{Math.Round(UnitValueConverter.ConvertVolumeValue(GetDilutionVolumeInMl(), VolumeUnits.unze),1)}oz";
                     }
                 }
 
@@ -815,13 +815,13 @@ namespace Tone.UI.MAUI.Touch04
                 }
                 else
                 {
-                    if (UnitManager.Instance.VolumeUnit == VolumeUnits.Ml)
+                    if (UnitManager.Instance.VolumeUnit == VolumeUnits.gram)
                     {
                         DilutionBypassVolumeInfo = $"{Math.Round(mBypassVolumeInMl, 1)}g";
                     }
                     else
                     {
-                        DilutionBypassVolumeInfo = $"{Math.Round(UnitValueConverter.ConvertVolumeValue(mBypassVolumeInMl, VolumeUnits.Ounce), 1)}oz";
+                        DilutionBypassVolumeInfo = $"{Math.Round(UnitValueConverter.ConvertVolumeValue(mBypassVolumeInMl, VolumeUnits.unze), 1)}oz";
                     }
                 }
 
@@ -843,13 +843,13 @@ namespace Tone.UI.MAUI.Touch04
                 dilutionbypassVolume = GetDilutionBypassVolumeInMl();
             }
 
-            if (UnitManager.Instance.VolumeUnit == VolumeUnits.Ml)
+            if (UnitManager.Instance.VolumeUnit == VolumeUnits.gram)
             {
                 TotalVolume.Value = Math.Round(brewVolume + dilutionbypassVolume, 1).ToString() ;
             }
             else
             {
-                TotalVolume.Value = Math.Round(UnitValueConverter.ConvertVolumeValue(brewVolume + dilutionbypassVolume, VolumeUnits.Ounce), 1).ToString();
+                TotalVolume.Value = Math.Round(UnitValueConverter.ConvertVolumeValue(brewVolume + dilutionbypassVolume, VolumeUnits.unze), 1).ToString();
             }
         }
 

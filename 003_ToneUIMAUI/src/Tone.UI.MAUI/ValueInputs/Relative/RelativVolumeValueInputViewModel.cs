@@ -174,9 +174,9 @@ public class RelativVolumeValueInputViewModel : BaseViewModel
 
         if (IsInputValid)
         {
-            if (UnitManager.Instance.VolumeUnit == VolumeUnits.Oz)
+            if (UnitManager.Instance.VolumeUnit == VolumeUnits.unze)
             {
-                return UnitValueConverter.ConvertVolumeValue(double.Parse(Value), VolumeUnits.Ml);
+                return UnitValueConverter.ConvertVolumeValue(double.Parse(Value), VolumeUnits.gram);
             }
 
             return double.Parse(Value);
@@ -189,9 +189,9 @@ public class RelativVolumeValueInputViewModel : BaseViewModel
     {
         mIsUpdating = true;
 
-        if (UnitManager.Instance.VolumeUnit == VolumeUnits.Oz)
+        if (UnitManager.Instance.VolumeUnit == VolumeUnits.unze)
         {
-            Value = UnitValueConverter.ConvertVolumeValue(volume, VolumeUnits.Oz).ToString();
+            Value = UnitValueConverter.ConvertVolumeValue(volume, VolumeUnits.unze).ToString();
         }
         else
         {
@@ -230,13 +230,13 @@ public class RelativVolumeValueInputViewModel : BaseViewModel
 
                 var absoluteVolume = double.Parse(Value);
 
-                if (volumeUnit == VolumeUnits.Oz)
+                if (volumeUnit == VolumeUnits.unze)
                 {
-                    Value = UnitValueConverter.ConvertVolumeValue(absoluteVolume, VolumeUnits.Oz).ToString();
+                    Value = UnitValueConverter.ConvertVolumeValue(absoluteVolume, VolumeUnits.unze).ToString();
                 }
                 else
                 {
-                    Value = UnitValueConverter.ConvertVolumeValue(absoluteVolume, VolumeUnits.Ml).ToString();
+                    Value = UnitValueConverter.ConvertVolumeValue(absoluteVolume, VolumeUnits.gram).ToString();
                 }
 
                 mIsUpdating = false;

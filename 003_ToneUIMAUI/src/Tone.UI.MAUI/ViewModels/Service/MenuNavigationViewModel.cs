@@ -1,7 +1,8 @@
-using Tone.UI.MAUI.ViewModels.Service.Controls;
+
 
 
 namespace Tone.UI.MAUI.ViewModels.Service;
+using Tone.UI.MAUI.ViewModels.Service.Controls;
 
 
 public class MenuNavigationViewModel :  MenuViewModel

@@ -207,7 +207,7 @@ namespace Tone.UI.MAUI.Touch04
 
             this.VolumeValueInput = new ValueInputViewModel("Volume", "");
             this.VolumeValueInput.InputChanged += ValidateVolumeInput;
-            this.VolumeValueInput.Unit = UnitConverter.ToString(VolumeUnits.ounce);
+            this.VolumeValueInput.Unit = UnitConverter.ToString(VolumeUnits.unze);
 
             this.VolumeDecreaseButton = new ClickButtonViewModel("-");
             this.VolumeDecreaseButton.Clicked += DecreaseVolume;
@@ -472,9 +472,9 @@ namespace Tone.UI.MAUI.Touch04
         {
             double volume = Convert.ToDouble(VolumeValueInput.Value);
 
-            if(UnitManager.Instance.VolumeUnit == VolumeUnits.ounce)
+            if(UnitManager.Instance.VolumeUnit == VolumeUnits.unze)
             {
-                volume = UnitValueConverter.ConvertVolumeValue(volume, VolumeUnits.milliliter);
+                volume = UnitValueConverter.ConvertVolumeValue(volume, VolumeUnits.gram);
             }  
 
             return (int)Math.Round(volume, 0);
@@ -484,9 +484,9 @@ namespace Tone.UI.MAUI.Touch04
         {
             double temperature = Convert.ToDouble(TemperatureValueInput.Value);
 
-            if (UnitManager.Instance.TemperatureUnit == TemperatureUnits.Fahrenheit)
+            if (UnitManager.Instance.TemperatureUnit == TemperatureUnits.fahrenheit)
             {
-                temperature = UnitValueConverter.ConvertTemperatueValue(temperature, TemperatureUnits.Celcius);
+                temperature = UnitValueConverter.ConvertTemperatueValue(temperature, TemperatureUnits.celcius);
             }
 
             return (int)Math.Round(temperature, 0);

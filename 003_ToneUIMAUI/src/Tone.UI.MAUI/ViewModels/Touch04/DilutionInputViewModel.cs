@@ -304,9 +304,9 @@ namespace Tone.UI.MAUI.Touch04
         {
             double recipeVolume;
 
-            if(UnitManager.Instance.VolumeUnit == VolumeUnits.ounce)
+            if(UnitManager.Instance.VolumeUnit == VolumeUnits.unze)
             {
-                recipeVolume = UnitValueConverter.ConvertVolumeValue(this.mRecipeVolume, VolumeUnits.milliliter);
+                recipeVolume = UnitValueConverter.ConvertVolumeValue(this.mRecipeVolume, VolumeUnits.gram);
             }
             else
             {
@@ -315,9 +315,9 @@ namespace Tone.UI.MAUI.Touch04
 
             var brewBasketVolume = recipeVolume - 2 * this.mCoffeeGround;
 
-            if (UnitManager.Instance.VolumeUnit == VolumeUnits.ounce)
+            if (UnitManager.Instance.VolumeUnit == VolumeUnits.unze)
             {
-                brewBasketVolume = UnitValueConverter.ConvertVolumeValue(brewBasketVolume, VolumeUnits.ounce);
+                brewBasketVolume = UnitValueConverter.ConvertVolumeValue(brewBasketVolume, VolumeUnits.unze);
             }
 
             return brewBasketVolume;

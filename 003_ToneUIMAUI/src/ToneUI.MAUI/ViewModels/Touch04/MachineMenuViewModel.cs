@@ -430,7 +430,7 @@ public class MachineMenuViewModel : MenuViewModel
 	{
 		recipe.Number = mButtonNumber;
 
-		if (recipe.RecipeType == RecipeTypes.WATER)
+		if (recipe.RecipeType == RecipeTypes.water)
 		{
 			recipe.Number += 4;
 		}
@@ -448,22 +448,22 @@ public class MachineMenuViewModel : MenuViewModel
 
 	private Touch04Recipe LoadRecipeFromDatabase(ToneRecipeInfo recipeInfo)
 	{
-		if( recipeInfo.RecipeType == RecipeTypes.FLAT     || recipeInfo.RecipeType == RecipeTypes.FILTER ||
-		    recipeInfo.RecipeType == RecipeTypes.WHISPERER|| recipeInfo.RecipeType == RecipeTypes.HOTPLATE||
-		    recipeInfo.RecipeType == RecipeTypes.WOW      || recipeInfo.RecipeType == RecipeTypes.INTRA ||
-		    recipeInfo.RecipeType == RecipeTypes.POUROVER)
+		if( recipeInfo.RecipeType == RecipeTypes.coffeeMildBasic     || recipeInfo.RecipeType == RecipeTypes.coffeeMediumBasic ||
+		    recipeInfo.RecipeType == RecipeTypes.coffeeBoldBasic|| recipeInfo.RecipeType == RecipeTypes.coffeeXtraBoldBasic||
+		    recipeInfo.RecipeType == RecipeTypes.teaMildBasic      || recipeInfo.RecipeType == RecipeTypes.teaMediumBasic ||
+		    recipeInfo.RecipeType == RecipeTypes.teaBoldBasic)
 		{
 			return (Touch04Recipe)mBasicRecipeFileManager.LoadRecipe(recipeInfo);
 		}
-		else if(recipeInfo.RecipeType == RecipeTypes.ARISE || recipeInfo.RecipeType == RecipeTypes.AROMA)
+		else if(recipeInfo.RecipeType == RecipeTypes.coffeeAdvanced || recipeInfo.RecipeType == RecipeTypes.teaAdvanced)
 		{
 			return (Touch04Recipe)mAdvancedRecipeFileManager.LoadRecipe(recipeInfo);
 		}
-        else if(recipeInfo.RecipeType == RecipeTypes.AIRPUFF || recipeInfo.RecipeType == RecipeTypes.JET)
+        else if(recipeInfo.RecipeType == RecipeTypes.coffeeFreestyle || recipeInfo.RecipeType == RecipeTypes.teaFreestyle)
         {
             return (Touch04Recipe)mFreestyleRecipeFileManager.LoadRecipe(recipeInfo);
         }
-        else if(recipeInfo.RecipeType == RecipeTypes.WATER)
+        else if(recipeInfo.RecipeType == RecipeTypes.water)
 		{
 			return (Touch04Recipe)mWaterRecipeFileManger.LoadRecipe(recipeInfo);
 		}

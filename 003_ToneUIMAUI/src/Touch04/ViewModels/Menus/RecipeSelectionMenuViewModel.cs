@@ -110,7 +110,7 @@ public class RecipeSelectionMenuViewModel : MenuViewModel
         FreestyleRecipeFileManger freestyleRecipeFileManager, WaterRecipeFileManger waterRecipeFileManager,
         PathServiceBase pathService)
     {
-        RecipeSelectionNavigation = new RecipeSelectionNavigationViewModel("proven", "advanced", "freestyle", "water");
+        RecipeSelectionNavigation = new RecipeSelectionNavigationViewModel(new string[] { "proven", "advanced", "freestyle", "water" });
         RecipeSelectionNavigation.MenuSelected += ShowMenu;
         
         BasicRecipeSelection = new BasicRecipeSelectionViewModel(basicRecipes);

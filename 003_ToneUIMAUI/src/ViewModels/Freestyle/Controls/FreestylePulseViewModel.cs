@@ -2,7 +2,6 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using System;
 using Tone.Recipe.Models.Touch03;
-using Tone.Recipe.RecipeValues;
 using Tone.Recipe.Values;
 using Tone.UI.MAUI.Models.Freestyle;
 using Tone.UI.MAUI.ViewModels.Bases.Freestyle.Controls;

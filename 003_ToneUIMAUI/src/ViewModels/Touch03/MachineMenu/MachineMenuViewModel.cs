@@ -360,18 +360,18 @@ namespace Tone.UI.MAUI.ViewModels.Touch03.MachineMenu
 
         private Touch03Recipe LoadRecipeFromDatabase(ToneRecipeInfo recipeInfo)
         {
-            if (recipeInfo.RecipeType == RecipeTypes.CHOCOLATE ||
-                recipeInfo.RecipeType == RecipeTypes.TEA ||
-                recipeInfo.RecipeType == RecipeTypes.COFFEE ||
-                recipeInfo.RecipeType == RecipeTypes.HOT_WATER ||
-                recipeInfo.RecipeType == RecipeTypes.HOT_MILK ||
-                recipeInfo.RecipeType == RecipeTypes.UHT_1 ||
-                recipeInfo.RecipeType == RecipeTypes.UHT_2)
+            if (recipeInfo.RecipeType == RecipeTypes.coffeeMildBasic ||
+                recipeInfo.RecipeType == RecipeTypes.coffeeMediumBasic ||
+                recipeInfo.RecipeType == RecipeTypes.coffeeBoldBasic ||
+                recipeInfo.RecipeType == RecipeTypes.coffeeXtraBoldBasic ||
+                recipeInfo.RecipeType == RecipeTypes.teaMildBasic ||
+                recipeInfo.RecipeType == RecipeTypes.teaMediumBasic ||
+                recipeInfo.RecipeType == RecipeTypes.teaBoldBasic)
             {
                 return (Touch03Recipe)mBasicRecipeFileManager.LoadRecipe(recipeInfo);
             }
-            else if (recipeInfo.RecipeType == RecipeTypes.BASIC_US ||
-                recipeInfo.RecipeType == RecipeTypes.ADVANCED_US)
+            else if (recipeInfo.RecipeType == RecipeTypes.coffeeAdvanced ||
+                recipeInfo.RecipeType == RecipeTypes.teaAdvanced)
             {
                 return (Touch03Recipe)mAdvancedRecipeFileManager.LoadRecipe(recipeInfo);
             }

@@ -118,6 +118,7 @@ namespace Tone.UI.MAUI.ViewModels.Touch03.RecipeSelection
         public override void Close()
         {
             IsOpen = false;
+            BasicRecipeSelection.Collapse();
             AdvancedRecipeSelection.Collapse();
             FreestyleRecipeSelection.Collapse();
             Closed.Invoke();

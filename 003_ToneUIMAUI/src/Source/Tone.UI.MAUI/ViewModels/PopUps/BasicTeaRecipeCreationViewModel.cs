@@ -6,19 +6,14 @@ using Tone.Recipe.Database;
 using Tone.Recipe.Database.Basic;
 using Tone.Recipe.Database.Bases;
 using Tone.Recipe.Database.Bases.Touch03;
-using Tone.Recipe.Database.Touch03;
 using Tone.Recipe.Exceptions;
 using Tone.Recipe.Models;
 using Tone.Recipe.Values;
 using Tone.Recipe.Values.Touch03;
 using Tone.Recipe.Units;
 using Tone.UI.MAUI.Services.Basic;
-using Device = Microsoft.Maui.Controls.Device;
 using Application = Microsoft.Maui.Controls.Application;
-using ContentPage = Microsoft.Maui.Controls.ContentPage;
-using Microsoft.Maui.Layouts;
 using Tone.UI.MAUI.Models.Freestyle;
-using Tone.Recipe.Internals.Touch03;
 using Tone.UI.MAUI.ViewModels.Controls.Inputs;
 
 namespace Tone.UI.MAUI
@@ -264,7 +259,7 @@ namespace Tone.UI.MAUI
 
             VolumeValueInput = new ValueInputViewModel();
             VolumeValueInput.InputChanged += ValidateVolumeInput;
-            VolumeValueInput.Unit = UnitConverter.ToString(VolumeUnits.Ounces);
+            VolumeValueInput.Unit = UnitConverter.ToString(VolumeUnits.unze);
 
             VolumeDecreaseButton = new ClickButtonViewModel("-");
             VolumeDecreaseButton.Clicked += DecreaseVolume;
@@ -529,18 +524,18 @@ namespace Tone.UI.MAUI
         private int GetVolumeInput()
         {
             var volume = Convert.ToDouble(VolumeValueInput.Value);
-            if (UnitManager.Instance.VolumeUnit == VolumeUnits.Ounces)
+            if (UnitManager.Instance.VolumeUnit == VolumeUnits.unze)
             {
-                volume = UnitValueConverter.ConvertVolumeValue(volume, VolumeUnits.Milliliter);
+                volume = UnitValueConverter.ConvertVolumeValue(volume, VolumeUnits.gram);
             }
             return (int)Math.Round(volume, 0);
         }
         private int GetTemperatureInput()
         {
             var temperature = Convert.ToDouble(TemperatureValueInput.Value);
-            if (UnitManager.Instance.TemperatureUnit == TemperatureUnits.Fahrenheit)
+            if (UnitManager.Instance.TemperatureUnit == TemperatureUnits.fahrenheit)
             {
-                temperature = UnitValueConverter.ConvertTemperatueValue(temperature, TemperatureUnits.Celsius);
+                temperature = UnitValueConverter.ConvertTemperatueValue(temperature, TemperatureUnits.celcius);
             }
             return (int)Math.Round(temperature, 0);
         }

@@ -80,7 +80,7 @@ namespace Tone.UI.MAUI
         {
             Volume = new VolumeValueInputViewModel(volume);
             Time = time;
-            BeverageTypeSelector = new BeverageTypeSelectorViewModel(BeverageTypes.Tea);
+            BeverageTypeSelector = new BeverageTypeSelectorViewModel(BeverageTypes.tea);
         }
     }
 }

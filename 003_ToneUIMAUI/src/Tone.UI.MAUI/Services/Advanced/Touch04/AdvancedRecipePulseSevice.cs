@@ -16,11 +16,11 @@ public class Touch04AdvancedRecipePulseSevice : AdvancedRecipePulseSevice
 
         mDelayType = AdvancedRecipePulseType.delay;
         
-        if (dilutionBypassVolume != 0.0 && dilutionBypassMode == DilutionModes.beforeBrew)
+        if (dilutionBypassVolume != 0.0 && dilutionBypassMode == DilutionModes.before)
         {
             mPulses.Add(new VolumePulseModel(dilutionBypassVolume / dilutionBypassFlow, dilutionBypassFlow, AdvancedRecipePulseType.water));
         }
-        else if (dilutionBypassVolume != 0.0 && dilutionBypassMode == DilutionModes.duringBrew)
+        else if (dilutionBypassVolume != 0.0 && dilutionBypassMode == DilutionModes.during)
         {
             mDelayType= AdvancedRecipePulseType.delayWater;
         }
@@ -37,7 +37,7 @@ public class Touch04AdvancedRecipePulseSevice : AdvancedRecipePulseSevice
             CreateDevelopmentPulses(input.turbulenceToDevelopementDelay, input.developementInput);
         }
         
-        if (dilutionBypassVolume != 0.0 && dilutionBypassMode == DilutionModes.afterBrew)
+        if (dilutionBypassVolume != 0.0 && dilutionBypassMode == DilutionModes.after)
         {
             mPulses.Add(new VolumePulseModel(dilutionBypassVolume / dilutionBypassFlow, dilutionBypassFlow, AdvancedRecipePulseType.water));
         }

@@ -6,13 +6,13 @@ namespace Tone.UI.MAUI.Services.Freestyle.Touch04
 {
     public class FreestyleRecipeInputService
     {
-        public static FreestyleRecipeInputModel GetInput(string name, RecipeTypes recipeType, string category, double brewRatio, double totalVolume, int additionalDripTime, FreestylePulseViewModel[] input)
+        public static FreestyleRecipeInputModel GetInput(string name, RecipeTypes recipeType, string category, double brewRatio, double totalVolume, int additionalDripTime, Tone.UI.MAUI.Touch04.FreestylePulseViewModel[] input)
         {
             var input1 = new FreestyleRecipeInputModel(name, recipeType, category, brewRatio, totalVolume, additionalDripTime, GetPulseInputs(input));
             return input1;
         }
 
-        private static FreestylePulseInputModel[] GetPulseInputs(FreestylePulseViewModel[] input)
+        private static FreestylePulseInputModel[] GetPulseInputs(Tone.UI.MAUI.Touch04.FreestylePulseViewModel[] input)
         {
             var pulseInputs = new FreestylePulseInputModel[input.Length];
             for(var i = 0; i < input.Length; i++)

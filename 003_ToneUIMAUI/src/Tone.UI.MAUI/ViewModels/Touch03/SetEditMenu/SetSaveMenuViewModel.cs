@@ -6,7 +6,6 @@ namespace Tone.UI.MAUI
     using Tone.Recipe.Database.Bases;
     using Tone.Recipe.Database.Set;
     using Tone.Recipe.Exceptions;
-    using CommunityToolkit.Maui;
     using Tone.Recipe.Models;
 
     /// <summary>

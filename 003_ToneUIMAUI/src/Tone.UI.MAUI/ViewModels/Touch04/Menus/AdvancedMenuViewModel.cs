@@ -12,8 +12,6 @@ using Tone.UI.MAUI.Models.Advanced;
 using Tone.UI.MAUI.Services.Advanced;
 using Tone.UI.MAUI.Services.Advanced.Touch04;
 using Tone.UI.MAUI.Services.Converter;
-using Tone.UI.MAUI.Services.Recipe;
-using Tone.UI.MAUI.ViewModels.Base;
 using Tone.UI.MAUI.ViewModels.Bases.Advanced;
 using Tone.UI.MAUI.ViewModels.Bases.Advanced.Controls;
 using Tone.UI.MAUI.ViewModels.Bases.Advanced.Controls.RecipeVisualization;
@@ -237,7 +235,7 @@ namespace Tone.UI.MAUI.Touch04
             advancedRecipePhaseInputs.turbulenceToDevelopementDelay = TurbulenceToDevelopementDelay;
             advancedRecipePhaseInputs.developementInput = DevelopementInput;
 
-            RecipeSaveMenu = new RecipeSaveMenuViewModel(this, pathService.AdvancedRecipeLocation, Tone.Recipe.Models.RecipeTypes.BypassDilutionAdvanced, Tone.Recipe.Models.RecipeTypes.PulsesAdvanced);
+            RecipeSaveMenu = new RecipeSaveMenuViewModel(this, pathService.AdvancedRecipeLocation, Tone.Recipe.Models.RecipeTypes.coffeeAdvanced, Tone.Recipe.Models.RecipeTypes.teaAdvanced);
             RecipeSaveMenu.Closed += () => { SaveRecipeButton.IsSelected = false; };
 
             RecipeEditMenu = new AdvancedRecipeEditMenuViewModel(mFileManager, pathService);
@@ -300,9 +298,9 @@ namespace Tone.UI.MAUI.Touch04
                                                                     BrewInput.GetGroundCoffee(),
                                                                     BrewInput.GetBrewVolume(),
                                                                     BrewInput.GetAdditionalDripTime(),
-                                                                                               0, Tone.Recipe.Models.Touch04.DilutionModes.None,// Dilution Input
+                                                                                               0, Tone.Recipe.Models.Touch04.DilutionModes.none,// Dilution Input
                                                                                                0,                // Dilution Temperature
-                                                                                               0, Tone.Recipe.Models.Touch04.DilutionModes.None, // Bypass Input
+                                                                                               0, Tone.Recipe.Models.Touch04.DilutionModes.none, // Bypass Input
                                                                                                0,             // Bypass Temperature
                                                                          advancedRecipePhaseInputs);
             }
@@ -317,7 +315,7 @@ namespace Tone.UI.MAUI.Touch04
                                                                 BrewInput.GetDilutionBypassVolumeInMl(),   // Dilution Input
                                                                 BrewInput.GetDilutionBypassMode(),
                                                                 TemperatureConverter.ConvertCelsiusToKelvin(BrewInput.GetDilutionBypassTemperature()),          // Dilution Temperature
-                                                                                                0, Tone.Recipe.Models.Touch04.DilutionModes.None, // Bypass Input
+                                                                                                0, Tone.Recipe.Models.Touch04.DilutionModes.none, // Bypass Input
                                                                                                 0,             // Bypass Temperature
                                                                 advancedRecipePhaseInputs);
             }
@@ -329,7 +327,7 @@ namespace Tone.UI.MAUI.Touch04
                                                                 BrewInput.GetGroundCoffee(),
                                                                 BrewInput.GetBrewVolume(),
                                                                 BrewInput.GetAdditionalDripTime(),
-                                                                                                0, Tone.Recipe.Models.Touch04.DilutionModes.None,// Dilution Input
+                                                                                                0, Tone.Recipe.Models.Touch04.DilutionModes.none,// Dilution Input
                                                                                                 0,                // Dilution Temperature
                                                                 BrewInput.GetDilutionBypassVolumeInMl(),  // Bypass Input
                                                                 BrewInput.GetDilutionBypassMode(),
@@ -352,9 +350,9 @@ namespace Tone.UI.MAUI.Touch04
                                                                  BrewInput.GetGroundCoffee(),
                                                                  BrewInput.GetBrewVolume(),
                                                                  BrewInput.GetAdditionalDripTime(),
-                                                                                                0, Tone.Recipe.Models.Touch04.DilutionModes.None,// Dilution Input
+                                                                                                0, Tone.Recipe.Models.Touch04.DilutionModes.none,// Dilution Input
                                                                                                 0,                // Dilution Temperature
-                                                                                                0, Tone.Recipe.Models.Touch04.DilutionModes.None, // Bypass Input
+                                                                                                0, Tone.Recipe.Models.Touch04.DilutionModes.none, // Bypass Input
                                                                                                 0,             // Bypass Temperature
                                                                           advancedRecipePhaseInputs);
             }
@@ -369,7 +367,7 @@ namespace Tone.UI.MAUI.Touch04
                                                                  BrewInput.GetDilutionBypassVolumeInMl(), // Dilution
                                                                  BrewInput.GetDilutionBypassMode(), // Dilution Mode
                                                                  TemperatureConverter.ConvertCelsiusToKelvin(BrewInput.GetDilutionBypassTemperature()), // Dilution Temp
-                                                                                                0, Tone.Recipe.Models.Touch04.DilutionModes.None, // Bypass Input
+                                                                                                0, Tone.Recipe.Models.Touch04.DilutionModes.none, // Bypass Input
                                                                                                 0,             // Bypass Temperature
                                                                   advancedRecipePhaseInputs);                                                            
             }
@@ -381,7 +379,7 @@ namespace Tone.UI.MAUI.Touch04
                                                                  BrewInput.GetGroundCoffee(),
                                                                  BrewInput.GetBrewVolume(),
                                                                  BrewInput.GetAdditionalDripTime(),
-                                                                                                0, Tone.Recipe.Models.Touch04.DilutionModes.None,// Dilution Input
+                                                                                                0, Tone.Recipe.Models.Touch04.DilutionModes.none,// Dilution Input
                                                                                                 0,                // Dilution Temperature
                                                                  BrewInput.GetDilutionBypassVolumeInMl(),  // Bypass Input
                                                                  BrewInput.GetDilutionBypassMode(),
@@ -409,11 +407,11 @@ namespace Tone.UI.MAUI.Touch04
             BrewInput.BrewVolume.Volume = mBrewVolume;
             BrewInput.DripTime.Value = input.AdditionalDripTime.ToString();
 
-            if (input.DilutionVolume != 0 && input.DilutionMode != Tone.Recipe.Models.Touch04.DilutionModes.None)
+            if (input.DilutionVolume != 0 && input.DilutionMode != Tone.Recipe.Models.Touch04.DilutionModes.none)
             {
                 BrewInput.LoadDilution(input.DilutionVolume, input.DilutionTemperature, input.DilutionMode);
             }
-            else if (input.BypassVolume != 0 && input.BypassMode != Tone.Recipe.Models.Touch04.DilutionModes.None)
+            else if (input.BypassVolume != 0 && input.BypassMode != Tone.Recipe.Models.Touch04.DilutionModes.none)
             {
                 BrewInput.LoadBypass(input.BypassVolume, input.BypassTemperature, input.BypassMode);
             }
@@ -482,7 +480,7 @@ namespace Tone.UI.MAUI.Touch04
 
                 if (BrewInput.DilutionBypassSelector.IsLeft)
                 {
-                    pulses = advancedRecipePlotManager.GeneratePulseList(advancedRecipePhaseInputs, 0, Tone.Recipe.Models.Touch04.DilutionModes.None);
+                    pulses = advancedRecipePlotManager.GeneratePulseList(advancedRecipePhaseInputs, 0, Tone.Recipe.Models.Touch04.DilutionModes.none);
                 }
                 else if (BrewInput.DilutionBypassVolume.IsInputValid)
                 {
@@ -490,7 +488,7 @@ namespace Tone.UI.MAUI.Touch04
                 }
                 else
                 {
-                    pulses = advancedRecipePlotManager.GeneratePulseList(advancedRecipePhaseInputs, 0, Tone.Recipe.Models.Touch04.DilutionModes.None);
+                    pulses = advancedRecipePlotManager.GeneratePulseList(advancedRecipePhaseInputs, 0, Tone.Recipe.Models.Touch04.DilutionModes.none);
                 }
                 AdvancedRecipePulses.Update(pulses);
             }

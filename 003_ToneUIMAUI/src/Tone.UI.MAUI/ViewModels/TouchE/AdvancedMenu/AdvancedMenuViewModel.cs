@@ -199,7 +199,7 @@ namespace Tone.UI.MAUI.ViewModels.TouchE.AdvancedMenu
 			TurbulenceInput = new TurbulenceInputViewModel(advancedValueManager, 9, 3, 10);
 			DevelopmentInput = new DevelopmentInputViewModel(advancedValueManager, 9, 15);
 
-			RecipeSaveMenu = new RecipeSaveMenuViewModel(this, pathService.AdvancedRecipeLocation, RecipeTypes.Advanced, RecipeTypes.Touch);
+			RecipeSaveMenu = new RecipeSaveMenuViewModel(this, pathService.AdvancedRecipeLocation, RecipeTypes.coffeeAdvanced, RecipeTypes.teaAdvanced);
 			RecipeSaveMenu.Closed += () => { SaveRecipeButton.IsSelected = false; };
 
 			RecipeEditMenu = new AdvancedRecipeEditMenuViewModel(mFileManager, pathService);

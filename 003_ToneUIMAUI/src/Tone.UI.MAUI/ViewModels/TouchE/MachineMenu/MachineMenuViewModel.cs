@@ -3,18 +3,13 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Tone.Machine.New;
-using Tone.Machine.New.PrpNTP;
 using Tone.Recipe;
 using Tone.Recipe.Database.Advanced;
 using Tone.Recipe.Models;
 using Tone.Recipe.Models.TouchE;
-using Tone.Recipe.New.PrpNTP;
 using Tone.UI.MAUI.ViewModels.Bases;
 using Tone.UI.MAUI.ViewModels.Bases.Machine;
-using Tone.UI.MAUI.ViewModels.Dialog;
-using Tone.UI.MAUI.ViewModels.Machine;
 using Tone.UI.MAUI.ViewModels.TouchE.AdvancedMenu;
-using Tone.UI.MAUI.ViewModels.TouchE.DrumMenu;
 using Tone.UI.MAUI.ViewModels.TouchE.RecipeSelection;
 
 namespace Tone.UI.MAUI.ViewModels.TouchE.MachineMenu
@@ -166,7 +161,7 @@ namespace Tone.UI.MAUI.ViewModels.TouchE.MachineMenu
         {
             recipe.Number = mButtonNumber;
 
-            if (recipe.RecipeType == RecipeTypes.TouchEAdvanced)
+            if (recipe.RecipeType == RecipeTypes.teaAdvanced)
             {
                 recipe.Number = recipe.Number + 4;
             }
@@ -185,7 +180,7 @@ namespace Tone.UI.MAUI.ViewModels.TouchE.MachineMenu
         {
             switch (recipeInfo.RecipeType)
             {
-                case RecipeTypes.Advanced:
+                case RecipeTypes.coffeeAdvanced:
                     return (TouchERecipe)mAdvancedRecipeFileManager.LoadRecipe(recipeInfo);
                 default:
                     throw new NotSupportedException();

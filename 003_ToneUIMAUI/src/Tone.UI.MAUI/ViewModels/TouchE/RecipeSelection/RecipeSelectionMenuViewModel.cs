@@ -5,7 +5,6 @@ using Tone.Machine.New;
 using Tone.Recipe;
 using Tone.Recipe.Database;
 using Tone.Recipe.Database.Advanced;
-using Tone.Recipe.Enums;
 using Tone.Recipe.Models;
 using Tone.UI.MAUI.ViewModels.Bases.RecipeSelection;
 

@@ -92,25 +92,25 @@ namespace Tone.UI.MAUI
         {
             switch (recipeType)
             {
-                case RecipeTypes.CoffeeMild:
+                case RecipeTypes.coffeeMildBasic:
                     return RecipeColorTypes.coffeeMildBasicRecipe;
 
-                case RecipeTypes.CoffeeMedium:
+                case RecipeTypes.coffeeMediumBasic:
                     return RecipeColorTypes.coffeeMediumBasicRecipe;
 
-                case RecipeTypes.CoffeeBold:
+                case RecipeTypes.coffeeBoldBasic:
                     return RecipeColorTypes.coffeeBoldBasicRecipe;
 
-                case RecipeTypes.CoffeeXtraBold:
+                case RecipeTypes.coffeeXtraBoldBasic:
                     return RecipeColorTypes.coffeeXtraBoldBasicRecipe;
 
-                case RecipeTypes.TeaMild:
+                case RecipeTypes.teaMildBasic:
                     return RecipeColorTypes.teaMildBasicRecipe;
 
-                case RecipeTypes.TeaMedium:
+                case RecipeTypes.teaMediumBasic:
                     return RecipeColorTypes.teaMediumBasicRecipe;
 
-                case RecipeTypes.TeaBold:
+                case RecipeTypes.teaBoldBasic:
                     return RecipeColorTypes.teaBoldBasicRecipe;
 
             }

@@ -266,7 +266,7 @@ namespace Tone.UI.MAUI.ViewModels.Service.Touch03
 
                 var machine = (Touch03MachineModel)mSelectedMachine.Model;
                 if (value != machine.FlowCalibrationValue)
-                    await mMachineManager.SendAsync(mSelectedMachine.SerialNumber, new FlowCalibrationParameter(ParameterIdentifiers.Touch03FlowCalibrationValue, value));
+                    await mMachineManager.SendAsync(mSelectedMachine.SerialNumber, new FlowCalibrationParameter(ParameterIdentifiers.FlowCalibrationIdentifier1, value));
             }
         }
 

@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Views;
 using System.Collections.Generic;
 using Tone.Machine.New;
 using Tone.Recipe.Creation.Advanced.TouchE;

@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Views;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -7,11 +6,7 @@ using Tone.Recipe.Exceptions;
 using Tone.Recipe.Models;
 using Tone.Recipe.Models.Touch03;
 using Tone.UI.MAUI.Models.Advanced;
-using Tone.Recipe.Models.Phoenix.Advanced;
-using Tone.Recipe.Values.Phoenix;
 using Tone.UI.MAUI.Services.Advanced;
-using Tone.UI.MAUI.Services.Advanced.Phoenix;
-using Tone.UI.MAUI.Views.Touch02.MainMenu;
 using Tone.UI.MAUI.ViewModels.Bases.Advanced;
 using Tone.UI.MAUI.ViewModels.Bases.Advanced.Controls;
 using Tone.Recipe.Values.Touch03;
@@ -21,7 +16,6 @@ using Tone.Recipe.Database;
 using Tone.UI.MAUI.ViewModels.Bases.Advanced.Controls.RecipeVisualization;
 using Tone.UI.MAUI.ViewModels.Touch03.AdvancedMenu.Controls;
 using Tone.Recipe.Values;
-using Touch03;
 
 namespace Tone.UI.MAUI.ViewModels.Touch03.AdvancedMenu;
 
@@ -258,13 +252,13 @@ public class AdvancedMenuViewModel : MenuViewModel
     }
     private RecipeTypes GetRecipeType()
     {
-        if (BrewInput.BeverageTypeSelector.SelectedBeverageType == BeverageTypes.Coffee)
+        if (BrewInput.BeverageTypeSelector.SelectedBeverageType == BeverageTypes.coffee)
         {
-            return RecipeTypes.Custom_Coffee; ;
+            return RecipeTypes.coffeeAdvanced; ;
         }
-        else if(BrewInput.BeverageTypeSelector.SelectedBeverageType == BeverageTypes.Tea)
+        else if(BrewInput.BeverageTypeSelector.SelectedBeverageType == BeverageTypes.tea)
         {
-            return RecipeTypes.Custom_Tea;
+            return RecipeTypes.teaAdvanced;
         }
         else
         {

@@ -1,8 +1,5 @@
 using System;
-using Tone.Machine.Communications.Services.DeviceInformationServices;
-using Tone.Recipe.Interfaces;
 using Tone.Recipe.Models.Touch03;
-using Tone.UI.MAUI.ViewModels.Bases.Controls.Abstractions;
 using Tone.UI.MAUI.ViewModels.Bases.Machine;
 
 namespace Tone.UI.MAUI.ViewModels.Touch03.MachineMenu;

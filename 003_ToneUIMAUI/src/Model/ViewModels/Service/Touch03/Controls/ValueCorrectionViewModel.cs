@@ -1,12 +1,9 @@
 using System;
 using Tone.Machine;
 using Tone.Machine.New;
-using Tone.Machine.New.Machines.Touch03;
 using Tone.Machine.New.Parameters;
 using Tone.UI.MAUI.Services;
 using Tone.UI.MAUI.ViewModels.Controls.Inputs;
-using Tone.UI.MAUI.ViewModels.Machine;
-using Tone.UI.MAUI.ViewModels.Machine.Touch03;
 
 namespace Tone.UI.MAUI.ViewModels.Service.Touch03.Controls
 {

@@ -85,7 +85,7 @@ public class BrewInputViewModel : BaseViewModel
 
         UpdateRecommendation();
 
-        BeverageTypeSelector = new BeverageTypeSelectorViewModel(BeverageTypes.COFFEE);
+        BeverageTypeSelector = new BeverageTypeSelectorViewModel(BeverageTypes.coffee);
     }
 
 

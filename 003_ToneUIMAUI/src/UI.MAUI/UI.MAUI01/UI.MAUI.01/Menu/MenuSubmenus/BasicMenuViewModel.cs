@@ -4,7 +4,7 @@ using Microsoft.Maui.Graphics;
 
 using Tone.Recipe.Database.Basic;
 using Tone.Recipe.Database.Bases.Touch03;
-using Tone.Recipe.Database.Touch03;
+using Tone.Recipe.Database;
 using Tone.Recipe.Models;
 using Tone.Recipe.Services.Touch03;
 using Tone.UI.MAUI.Services.RecipeSharing;
@@ -273,22 +273,22 @@ namespace Tone.UI.MAUI
 
             // Setup buttons
 
-            CoffeeMildButton = new(RecipeTypes.BasicCoffeeMild, "create coffee mild");
-            CoffeeMediumButton = new(RecipeTypes.BasicCoffeeMedium, "create coffee medium");
-            CoffeeBoldButton = new(RecipeTypes.BasicCoffeeBold, "create coffee bold");
-            CoffeeXtraBoldButton = new(RecipeTypes.BasicCoffeeXtraBold, "create coffee xtrabold");
-            TeaMildButton = new(RecipeTypes.BasicTeaMild, "create tea mild");
-            TeaMediumButton = new(RecipeTypes.BasicTeaMedium, "create tea medium");
-            TeaBoldButton = new(RecipeTypes.BasicTeaBold, "create tea bold");
+            CoffeeMildButton = new(RecipeTypes.coffeeMildBasic, "create coffee mild");
+            CoffeeMediumButton = new(RecipeTypes.coffeeMediumBasic, "create coffee medium");
+            CoffeeBoldButton = new(RecipeTypes.coffeeBoldBasic, "create coffee bold");
+            CoffeeXtraBoldButton = new(RecipeTypes.coffeeXtraBoldBasic, "create coffee xtrabold");
+            TeaMildButton = new(RecipeTypes.teaMildBasic, "create tea mild");
+            TeaMediumButton = new(RecipeTypes.teaMediumBasic, "create tea medium");
+            TeaBoldButton = new(RecipeTypes.teaBoldBasic, "create tea bold");
 
             mButtons = new();
-            mButtons[RecipeTypes.BasicCoffeeMild] = CoffeeMildButton;
-            mButtons[RecipeTypes.BasicCoffeeMedium] = CoffeeMediumButton;
-            mButtons[RecipeTypes.BasicCoffeeBold] = CoffeeBoldButton;
-            mButtons[RecipeTypes.BasicCoffeeXtraBold] = CoffeeXtraBoldButton;
-            mButtons[RecipeTypes.BasicTeaMild] = TeaMildButton;
-            mButtons[RecipeTypes.BasicTeaMedium] = TeaMediumButton;
-            mButtons[RecipeTypes.BasicTeaBold] = TeaBoldButton;
+            mButtons[RecipeTypes.coffeeMildBasic] = CoffeeMildButton;
+            mButtons[RecipeTypes.coffeeMediumBasic] = CoffeeMediumButton;
+            mButtons[RecipeTypes.coffeeBoldBasic] = CoffeeBoldButton;
+            mButtons[RecipeTypes.coffeeXtraBoldBasic] = CoffeeXtraBoldButton;
+            mButtons[RecipeTypes.teaMildBasic] = TeaMildButton;
+            mButtons[RecipeTypes.teaMediumBasic] = TeaMediumButton;
+            mButtons[RecipeTypes.teaBoldBasic] = TeaBoldButton;
 
             foreach (var actualButton in mButtons)
             {
@@ -393,17 +393,17 @@ namespace Tone.UI.MAUI
 
         private void OpenRecipeCreation(RecipeTypes recipeType)
         {
-            if (recipeType == RecipeTypes.BasicCoffeeMild ||
-                recipeType == RecipeTypes.BasicCoffeeMedium  ||
-                recipeType == RecipeTypes.BasicCoffeeBold ||
-                recipeType == RecipeTypes.BasicCoffeeXtraBold)
+            if (recipeType == RecipeTypes.coffeeMildBasic ||
+                recipeType == RecipeTypes.coffeeMediumBasic  ||
+                recipeType == RecipeTypes.coffeeBoldBasic ||
+                recipeType == RecipeTypes.coffeeXtraBoldBasic)
             {
                 BasicTeaRecipeCreation.Close();
                 BasicCoffeeRecipeCreation.Open(recipeType, RecipeTypeToCategoryService.GetCategory(recipeType));
             }
-            else if(recipeType == RecipeTypes.BasicTeaMild ||
-                recipeType == RecipeTypes.BasicTeaMedium ||
-                recipeType == RecipeTypes.BasicTeaBold)
+            else if(recipeType == RecipeTypes.teaMildBasic ||
+                recipeType == RecipeTypes.teaMediumBasic ||
+                recipeType == RecipeTypes.teaBoldBasic)
             {
                 BasicCoffeeRecipeCreation.Close();
                 BasicTeaRecipeCreation.Open(recipeType, RecipeTypeToCategoryService.GetCategory(recipeType));

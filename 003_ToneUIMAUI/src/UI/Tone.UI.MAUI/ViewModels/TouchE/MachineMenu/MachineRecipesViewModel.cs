@@ -1,7 +1,6 @@
 using System;
 using Tone.Recipe.Models;
 using Tone.Recipe.Models.TouchE;
-using Tone.UI.MAUI.Converter.Recipe;
 using Tone.UI.MAUI.Services.Settings;
 using Tone.UI.MAUI.ViewModels.Bases;
 using Tone.UI.MAUI.ViewModels.Bases.Machine;

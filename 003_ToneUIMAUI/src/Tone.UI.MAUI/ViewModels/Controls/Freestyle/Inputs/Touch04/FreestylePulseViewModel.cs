@@ -1,6 +1,5 @@
 using System;
 using Microsoft.Maui.Graphics;
-using Microsoft.Maui.Layouts;
 using Tone.Recipe.Values;
 using Tone.UI.MAUI.Models.Freestyle;
 using Tone.UI.MAUI.Models.Freestyle.Touch04;

@@ -364,12 +364,12 @@ namespace Tone.UI.MAUI.ViewModels.Service.Touch04
 
                 if (index == 0 && value != touch04Machine.FlowCalibrationValue1)
                 {
-                    FlowCalibrationParameter flowCalibrationParameter = new FlowCalibrationParameter(ParameterIdentifiers.FLOW_CALIBRATION_VALUE, value);
+                    FlowCalibrationParameter flowCalibrationParameter = new FlowCalibrationParameter(ParameterIdentifiers.FlowCalibrationIdentifier1, value);
                     await mMachineManager.SendAsync(mSelectedMachine.Model.MachineIdentifier, flowCalibrationParameter);
                 }
                 else if (index == 1 && value != touch04Machine.FlowCalibrationValue2)
                 {
-                    FlowCalibrationParameter flowCalibrationParameter = new FlowCalibrationParameter(ParameterIdentifiers.FLOW_CALIBRATION_VALUE_2, value);
+                    FlowCalibrationParameter flowCalibrationParameter = new FlowCalibrationParameter(ParameterIdentifiers.FlowCalibrationIdentifier2, value);
                     await mMachineManager.SendAsync(mSelectedMachine.Model.MachineIdentifier, flowCalibrationParameter);
                 }
             }
@@ -383,12 +383,12 @@ namespace Tone.UI.MAUI.ViewModels.Service.Touch04
 
                 if (index == 0 && value != touch04Machine.TemperatureCalibrationValue1)
                 {
-                    Touch04TemperatureCalibrationParameter temperatureCalibrationParameter = new Touch04TemperatureCalibrationParameter(ParameterIdentifiers.TEMPERATURE_CALIBRATION_VALUE, value);
+                    Touch04TemperatureCalibrationParameter temperatureCalibrationParameter = new Touch04TemperatureCalibrationParameter(ParameterIdentifiers.TemperatureCalibrationIdentifier1, value);
                     await mMachineManager.SendAsync(mSelectedMachine.Model.MachineIdentifier, temperatureCalibrationParameter);
                 }
                 else if (index == 1 && value != touch04Machine.TemperatureCalibrationValue2)
                 {
-                    Touch04TemperatureCalibrationParameter temperatureCalibrationParameter = new Touch04TemperatureCalibrationParameter(ParameterIdentifiers.TEMPERATURE_CALIBRATION_VALUE_2, value);
+                    Touch04TemperatureCalibrationParameter temperatureCalibrationParameter = new Touch04TemperatureCalibrationParameter(ParameterIdentifiers.TemperatureCalibrationIdentifier2, value);
                     await mMachineManager.SendAsync(mSelectedMachine.Model.MachineIdentifier, temperatureCalibrationParameter);
                 }
             }

@@ -3,7 +3,6 @@ using Microsoft.Maui.Controls;
 using Tone.Machine.New.Parameters;
 using Tone.Recipe.Units;
 using Tone.UI.MAUI.Services;
-using Tone.UI.MAUI.ViewModels.Bases.Input;
 using Tone.UI.MAUI.ViewModels.Controls.Inputs;
 
 namespace Tone.UI.MAUI.ViewModels.Service.Touch04.Controls

@@ -1,0 +1,32 @@
+using Microsoft.Maui.Controls;
+using Tone.UI.MAUI;
+
+namespace Tone.Tests.UI
+{
+    public class ApplicationViewModelTests
+    {
+        [Fact]
+        public void EachTabButtonOpensItsTabAndClosesTheOthers()
+        {
+            new Application();
+            Tone.Recipe.IoC.Setup();
+            var app = new ApplicationViewModel();
+            var tabs = new (SelectionButtonViewModel Button, MenuViewModel Tab)[]
+            {
+                (app.Touch03TabButton, app.Touch03ViewModel),
+                (app.Touch04TabButton, app.Touch04ViewModel),
+                (app.TouchETabButton, app.TouchEViewModel),
+                (app.ServiceTabButton, app.ServiceViewModel),
+                (app.SettingsTabButton, app.SettingsViewModel),
+            };
+
+            foreach (var (button, tab) in tabs)
+            {
+                button.SelectedCommand.Execute(null);
+
+                Assert.All(tabs, t => Assert.Equal(ReferenceEquals(t.Tab, tab), t.Tab.IsOpen));
+                Assert.All(tabs, t => Assert.Equal(ReferenceEquals(t.Button, button), t.Button.IsSelected));
+            }
+        }
+    }
+}
