@@ -142,7 +142,7 @@ namespace Tone.Tests.Recipe
         [Fact]
         public void CategoriesAreCreatedListedAndRemovedAndRefusedWhenInvalidTakenOrTooMany()
         {
-            var categories = new CategoryManager(touch04.SetLocation);
+            var categories = new CategoryManager(Path.Combine(TestAppData.Directory, "Categories"));
             var names = Enumerable.Range(1, categories.MaxCategories).Select(i => "Category " + i).ToArray();
 
             foreach (var name in names) { categories.CreateCategory(name); }
