@@ -80,6 +80,8 @@ namespace Tone.Machine.New
 
         private void ReadParameters()
         {
+            Parameter serialNumberParameter = mComInterfaces.ReadParameter(ParameterIdentifiers.SerialNumberIdentifier);
+            SerialNumber = SerialNumberParameterConverter.GetParameter(serialNumberParameter).SerialNumber;
         }
 
         private void ReadRecipes()

@@ -125,6 +125,7 @@ namespace Tone.Machine.Legacy
             for (int i = 0; i < mUdpClients.Length; i++)
             {
                 mUdpClients[i] = new UdpClient(new IPEndPoint(mNetworkInterfaceAddress[i], 0));
+                mUdpClients[i].EnableBroadcast = true;
             }
         }
 
