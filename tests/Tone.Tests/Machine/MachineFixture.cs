@@ -32,9 +32,6 @@ namespace Tone.Tests.Machine
 
         public MachineFixture()
         {
-            // The managers' loops and the blocking connects hold pool threads; the simulator shares this process.
-            ThreadPool.GetMinThreads(out int workers, out int ports);
-            ThreadPool.SetMinThreads(Math.Max(workers, 32), ports);
             var types = new[] { MachineTypes.Touch03, MachineTypes.Touch04, MachineTypes.TouchE };
             Read = types.Select(Simulator.Start).ToArray();
             Written = types.Select(Simulator.Start).ToArray();

@@ -3,14 +3,20 @@ using Tone.UI.MAUI;
 
 namespace Tone.Tests.UI
 {
+    [Collection(AppCollection.Name)]
     public class ApplicationViewModelTests
     {
+        private readonly AppFixture f;
+
+        public ApplicationViewModelTests(AppFixture fixture)
+        {
+            f = fixture;
+        }
+
         [Fact]
         public void EachTabButtonOpensItsTabAndClosesTheOthers()
         {
-            new Application();
-            Tone.Recipe.IoC.Setup();
-            var app = new ApplicationViewModel();
+            var app = f.App;
             var tabs = new (SelectionButtonViewModel Button, MenuViewModel Tab)[]
             {
                 (app.Touch03TabButton, app.Touch03ViewModel),
