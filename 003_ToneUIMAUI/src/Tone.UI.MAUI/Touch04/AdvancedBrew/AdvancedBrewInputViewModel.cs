@@ -556,7 +556,7 @@ namespace Tone.UI.MAUI.Touch04
             SetDilutionBypassMode(bypassMode);
             DilutionBypassTemperature.Temperature = Math.Round(TemperatureConverter.ConvertKelvinToCelsius(bypassTemperatureInK), 2);
 
-            EnableDilution();
+            EnableBypass();
             Reload();
         }
 
