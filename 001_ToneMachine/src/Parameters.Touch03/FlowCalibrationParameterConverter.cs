@@ -27,7 +27,7 @@ namespace Tone.Machine.New.Parameters.Touch03
             {
                 flowCalibration.Value = FlowCalibrationParameter.MinValue;
             }
-            uint temp = (uint)(flowCalibration.Value * 1000.0d);
+            uint temp = (uint)Math.Round(flowCalibration.Value * 1000.0d);
 
             value[ii++] = (byte)(temp >> 24);
             value[ii++] = (byte)(temp >> 16);

@@ -176,6 +176,7 @@ namespace Tone.UI.MAUI.ViewModels.Service.Touch03
             }
             else
             {
+                mIsUpdating = false;
                 mSelectedMachine = null;
                 ClearView();
                 DisableInputs();
