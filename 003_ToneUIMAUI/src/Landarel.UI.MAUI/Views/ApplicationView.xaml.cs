@@ -1,4 +1,4 @@
-namespace Landarel.UI.MAUI;
+namespace Tone.UI.MAUI;
 
 public partial class ApplicationView : ContentPage
 {

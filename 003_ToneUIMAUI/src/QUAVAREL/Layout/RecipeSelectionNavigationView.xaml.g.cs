@@ -1,4 +1,4 @@
-namespace Landarel.UI.MAUI.Views.Bases.RecipeSelection;
+namespace Tone.UI.MAUI.Views.Bases.RecipeSelection;
 
 public partial class RecipeSelectionNavigationView : ContentView
 {

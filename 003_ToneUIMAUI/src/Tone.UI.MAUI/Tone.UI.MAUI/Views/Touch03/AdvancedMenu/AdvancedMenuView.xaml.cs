@@ -1,0 +1,9 @@
+namespace Tone.UI.MAUI;
+
+public partial class AdvancedMenuView : ContentView
+{
+    public AdvancedMenuView()
+    {
+        InitializeComponent();
+    }
+}

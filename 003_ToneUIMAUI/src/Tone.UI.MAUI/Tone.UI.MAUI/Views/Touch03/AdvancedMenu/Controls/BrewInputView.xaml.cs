@@ -1,0 +1,9 @@
+namespace Tone.UI.MAUI;
+
+public partial class BrewInputView : ContentView
+{
+    public BrewInputView()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,9 @@
+namespace Tone.UI.MAUI;
+
+public partial class RecipeValueInput : ContentView
+{
+    public RecipeValueInput()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,9 @@
+namespace Tone.UI.MAUI;
+
+public partial class RecipeItem : ContentView
+{
+    public RecipeItem()
+    {
+        InitializeComponent();
+    }
+}
