@@ -28,5 +28,21 @@ namespace Tone.Tests.UI
                 Assert.All(tabs, t => Assert.Equal(ReferenceEquals(t.Button, button), t.Button.IsSelected));
             }
         }
+
+        [Fact]
+        public void TheProgramStartsTheAppOnItsApplicationViewWithTheFiveTabs()
+        {
+            MauiProgram.CreateMauiApp();
+
+            var app = Assert.IsType<App>(Application.Current);
+            Assert.IsType<ApplicationView>(app.MainPage);
+            var viewModel = Assert.IsType<ApplicationViewModel>(app.BindingContext);
+            Assert.Equal(new[] { "Touch 03", "Touch 04", "Touch E", "Service", "Settings" },
+                new[] { viewModel.Touch03TabButton, viewModel.Touch04TabButton, viewModel.TouchETabButton,
+                    viewModel.ServiceTabButton, viewModel.SettingsTabButton }.Select(b => b.Content));
+            Assert.True(viewModel.Touch03ViewModel.IsOpen);
+            Assert.All(new MenuViewModel[] { viewModel.Touch04ViewModel, viewModel.TouchEViewModel,
+                viewModel.ServiceViewModel, viewModel.SettingsViewModel }, tab => Assert.False(tab.IsOpen));
+        }
     }
 }

@@ -10,6 +10,9 @@ namespace Tone.UI.MAUI.Resources.Styles
         public static readonly Color ToneMediumGrey = Color.FromArgb("#7A7A7A");
         public static readonly Color ToneLightGrey = Color.FromArgb("#C8C8C8");
         public static readonly Color ToneGreen = Color.FromArgb("#5DA446");
+        public static readonly Color ToneCoolGrey = Color.FromArgb("#A7A8AA");
+        public static readonly Color ToneWhite = Color.FromArgb("#FFFFFF");
+        public static readonly Color ToneError = Color.FromArgb("#D9534F");
 
         public static readonly Color CoffeeMildBasic = Color.FromArgb("#C8A27A");
         public static readonly Color CoffeeMediumBasic = Color.FromArgb("#A0703F");

@@ -1,5 +1,4 @@
 using Tone.UI.MAUI.Models;
-using Tone.UI.MAUI.Touch04.ViewModels;
 
 namespace Tone.UI.MAUI.Touch04;
 

@@ -1,4 +1,3 @@
-using Microsoft.Maui.Controls.Shapes;
 using Tone.UI.MAUI.Services.Settings;
 
 namespace Tone.UI.MAUI.Touch04

@@ -1,4 +1,3 @@
-using Tone.Machine.Serialization;
 using Tone.UI.MAUI;
 
 namespace Tone.UI.MAUI.Views.Bases.RecipeSelection;

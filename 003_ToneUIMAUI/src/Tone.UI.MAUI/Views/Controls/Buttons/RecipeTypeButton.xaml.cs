@@ -1,3 +1,5 @@
+using Microsoft.Maui.Graphics;
+
 namespace Tone.UI.MAUI;
 
 public partial class RecipeTypeButton : ContentView

@@ -1,5 +1,4 @@
 using Microsoft.Maui.Graphics;
-using Microsoft.Maui.Layouts;
 
 namespace Tone.UI.MAUI;
 

@@ -1,6 +1,5 @@
 using CommunityToolkit.Maui;
 using CommunityToolkit.Maui.Core;
-using Microsoft.Maui.Controls.Shapes;
 using Tone.Machine;
 using Tone.Recipe;
 

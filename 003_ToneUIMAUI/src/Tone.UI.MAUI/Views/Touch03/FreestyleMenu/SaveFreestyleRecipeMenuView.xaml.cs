@@ -1,4 +1,3 @@
-using Microsoft.Maui.Handlers;
 
 namespace Tone.UI.MAUI;
 

@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Extensions;
 using System.Runtime.CompilerServices;
 
 namespace Tone.UI.MAUI;

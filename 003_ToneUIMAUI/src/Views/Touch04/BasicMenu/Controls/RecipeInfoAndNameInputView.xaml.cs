@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Views;
 using Tone.Machine;
 using Tone.UI.MAUI.Models;
 using Tone.UI.MAUI.ViewModels;

@@ -1,4 +1,3 @@
-using Tone.UI.MAUI.ViewModels.AdvancedMenu;
 
 namespace Tone.UI.MAUI;
 

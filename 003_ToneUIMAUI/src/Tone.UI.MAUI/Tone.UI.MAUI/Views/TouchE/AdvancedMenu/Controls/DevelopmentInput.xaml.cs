@@ -1,7 +1,6 @@
 using System.Runtime.CompilerServices;
 using Microsoft.Maui.Dispatching;
 using Microsoft.Maui.Graphics;
-using Microsoft.Maui.Layouts;
 using CommunityToolkit.Maui;
 
 namespace Tone.UI.MAUI.Views.TouchE.AdvancedMenu.Controls;

@@ -1,4 +1,3 @@
-using Microsoft.Maui.Layouts;
 
 namespace Tone.UI.MAUI;
 
