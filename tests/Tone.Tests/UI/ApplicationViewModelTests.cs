@@ -33,6 +33,19 @@ namespace Tone.Tests.UI
                 Assert.All(tabs, t => Assert.Equal(ReferenceEquals(t.Tab, tab), t.Tab.IsOpen));
                 Assert.All(tabs, t => Assert.Equal(ReferenceEquals(t.Button, button), t.Button.IsSelected));
             }
+            app.Touch03TabButton.SelectedCommand.Execute(null);
+        }
+
+        [Fact]
+        public void TheProgramStartsTheAppOnItsApplicationViewWithTheFiveTabs()
+        {
+            var app = Assert.IsType<App>(Application.Current);
+            Assert.IsType<ApplicationView>(app.MainPage);
+            var viewModel = Assert.IsType<ApplicationViewModel>(app.BindingContext);
+            Assert.Same(f.App, viewModel);
+            Assert.Equal(new[] { "Touch 03", "Touch 04", "Touch E", "Service", "Settings" },
+                new[] { viewModel.Touch03TabButton, viewModel.Touch04TabButton, viewModel.TouchETabButton,
+                    viewModel.ServiceTabButton, viewModel.SettingsTabButton }.Select(b => b.Content));
         }
     }
 }
