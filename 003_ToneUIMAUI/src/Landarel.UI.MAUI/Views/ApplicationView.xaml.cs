@@ -1,4 +1,6 @@
-namespace Landarel.UI.MAUI;
+using Microsoft.Maui.Graphics;
+
+namespace Tone.UI.MAUI;
 
 public partial class ApplicationView : ContentPage
 {
