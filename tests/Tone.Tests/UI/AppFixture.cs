@@ -28,6 +28,8 @@ namespace Tone.Tests.UI
             Touch04 = Simulator.Start(MachineTypes.Touch04);
             TouchE = Simulator.Start(MachineTypes.TouchE);
 
+            // An older app version's recipes in the legacy folders, for the app's first launch to import.
+            Settings.SettingsTests.PlaceLegacyRecipes();
             MauiProgram.CreateMauiApp();
             App = (ApplicationViewModel)Application.Current.BindingContext;
         }

@@ -140,7 +140,7 @@ namespace Tone.Tests.UI.Settings
             }, opened);
         }
 
-        [Fact(Skip = "Until AppFixture calls SettingsTests.PlaceLegacyRecipes() before MauiProgram.CreateMauiApp()")]
+        [Fact]
         public void FirstLaunchImportsTheLegacyRecipesIntoTheTouch03Lists()
         {
             var tab = f.App.Touch03ViewModel;
