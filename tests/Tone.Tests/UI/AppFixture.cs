@@ -6,7 +6,7 @@ using Tone.UI.MAUI;
 namespace Tone.Tests.UI
 {
     /// <summary>
-    /// The app's tests share one app, started as the program starts it, and simulated machines for it to find.
+    /// The app's tests share one app, started as the program starts it (MauiProgram.CreateMauiApp), and simulated machines for it to find.
     /// </summary>
     [CollectionDefinition(Name)]
     public class AppCollection : ICollectionFixture<AppFixture>
@@ -28,9 +28,10 @@ namespace Tone.Tests.UI
             Touch04 = Simulator.Start(MachineTypes.Touch04);
             TouchE = Simulator.Start(MachineTypes.TouchE);
 
-            new Application();
-            Tone.Recipe.IoC.Setup();
-            App = new ApplicationViewModel();
+            // An older app version's recipes in the legacy folders, for the app's first launch to import.
+            Settings.SettingsTests.PlaceLegacyRecipes();
+            MauiProgram.CreateMauiApp();
+            App = (ApplicationViewModel)Application.Current.BindingContext;
         }
 
         /// <summary>
