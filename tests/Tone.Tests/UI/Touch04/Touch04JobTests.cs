@@ -23,14 +23,19 @@ public class Touch04JobTests : IDisposable
     {
         f = fixture;
         t = f.App.Touch04ViewModel;
-        // App sets its MainPage (where alerts show) before it creates the view models.
-        Application.Current.MainPage ??= new Page();
         var app = f.App;
         mTab = new[] { app.Touch03TabButton, app.Touch04TabButton, app.TouchETabButton, app.ServiceTabButton, app.SettingsTabButton }.First(b => b.IsSelected);
         Tap(app.Touch04TabButton);
+        UnselectMachines();
     }
 
     public void Dispose()
+    {
+        UnselectMachines();
+        Tap(mTab);
+    }
+
+    private void UnselectMachines()
     {
         var menu = t.MachineMenu;
         if (menu.SelectMultipleMachinesButton.IsSelected)
@@ -38,7 +43,6 @@ public class Touch04JobTests : IDisposable
             Tap(menu.SelectMultipleMachinesButton);
         }
         menu.MachineList.Machines.Where(m => m.IsSelected).ToList().ForEach(Tap);
-        Tap(mTab);
     }
 
     private static string Unique(string prefix) => prefix + " " + Guid.NewGuid().ToString("N")[..6];
