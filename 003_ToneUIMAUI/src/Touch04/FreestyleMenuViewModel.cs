@@ -427,6 +427,7 @@ public class FreestyleMenuViewModel : MenuViewModel, IRecipeSaveMenuObserver
         FreestyleBrewInput.GroundCoffee.Value = input.GroundCoffee.ToString();
         FreestyleBrewInput.DripTime.Value = input.AdditionalDripTime.ToString();
         RecipeSaveMenu.RecipeInfoInput.Name = input.Name;
+        RecipeSaveMenu.RecipeInfoInput.SelectedRecipeType = input.RecipeType;
         if (input.RecipeType == RecipeTypes.coffeeFreestyle)
         {
             RecipeSaveMenu.RecipeInfoInput.LeftRecipeTypeButton.IsSelected = true;

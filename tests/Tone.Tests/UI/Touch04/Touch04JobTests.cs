@@ -358,11 +358,14 @@ public class Touch04JobTests : IDisposable
         Tap(fs.SaveRecipeButton);
         SaveAs(fs.RecipeSaveMenu, name, category);
 
-        // reopened
+        // reopened after another pulse and type were chosen
         Tap(pulse.RemoveButton);
+        Tap(fs.SaveRecipeButton);
+        Tap(fs.RecipeSaveMenu.RecipeInfoInput.LeftRecipeTypeButton);
+        Tap(fs.SaveRecipeButton);
         Tap(fs.EditRecipeButton);
-        Assert.Equal(RecipeTypes.teaFreestyle, Find(fs.RecipeEditMenu.Recipes, name).RecipeModel.RecipeType);
         Tap(Find(fs.RecipeEditMenu.Recipes, name));
+        Assert.Equal(new[] { RecipeTypes.teaFreestyle, RecipeTypes.teaFreestyle }, new[] { Find(fs.RecipeEditMenu.Recipes, name).RecipeModel.RecipeType, fs.RecipeSaveMenu.RecipeInfoInput.SelectedRecipeType });
         Assert.Equal(new[] { (true, 900.0), (false, 300.0) }, fs.FreestylePulses.Select(p => (p.Pulse.IsBrewing, p.Pulse.Volume)));
         fs.FreestylePulses[1].SelectCommand.Execute(null);
         Assert.Equal(("300", "15", true), (pulse.Water.Value, pulse.Delay.Value, pulse.BrewOnOffButton.IsRight));
