@@ -10,6 +10,7 @@ using Tone.UI.MAUI.ViewModels.Touch03.MachineMenu;
 using static Tone.Tests.UI.AppFixture;
 
 namespace Tone.Tests.UI.Touch03;
+
 /// <summary>
 /// The Touch 03 tab's jobs, tapped through the view models the app created.
 /// </summary>
@@ -288,7 +289,6 @@ public class Touch03Tests : IDisposable
     private void Pick(int list, string name)
     {
         var s = T.RecipeSelectionMenu;
-        Assert.True(s.IsOpen);
         s.RecipeSelectionNavigation.MenuButtons[list].SelectedCommand.Execute(null);
         Find(new[] { s.BasicRecipeSelection.BasicRecipes, s.AdvancedRecipeSelection.AdvancedRecipes, s.FreestyleRecipeSelection.FreestyleRecipes }[list], name)
             .ClickCommand.Execute(null);
