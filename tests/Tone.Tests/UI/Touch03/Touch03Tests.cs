@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using Microsoft.Maui.Controls;
 using Tone.Machine.Simulator;
 using Tone.Recipe.Database;
 using Tone.Recipe.Database.Bases.Touch03;
@@ -23,7 +22,6 @@ public class Touch03Tests : IDisposable
     public Touch03Tests(AppFixture fixture)
     {
         f = fixture;
-        Application.Current.MainPage ??= new Page(); // App asks its questions on its page (until the views land)
     }
 
     // What the tests stored goes again (other tests count the recipes of some categories).
