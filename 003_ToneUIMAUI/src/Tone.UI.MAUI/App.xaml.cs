@@ -10,6 +10,7 @@ namespace Tone.UI.MAUI
 
         public App()
         {
+            Services.NumberSeperatorService.SetToDot();
             InitializeComponent();
             IoC.Setup();
 
