@@ -1,106 +1,24 @@
 using Tone.Recipe.Database.Bases;
+using Tone.Recipe.Database.Freestyle;
 using Tone.Recipe.Models;
 
 namespace Tone.Recipe.Database.Advanced
 {
-    public class AdvancedRecipeFileManger
+    /// <summary>
+    /// Advanced recipes in user categories under the advanced recipe location, kept as FreestyleRecipeFileManger keeps freestyle recipes.
+    /// </summary>
+    public class AdvancedRecipeFileManger : FreestyleRecipeFileManger
     {
-        private IRecipeFileSaver mRecipeSaver;
-        private IRecipeFileLoader mRecipeLoader;
-        private PathServiceBase mPathService;
-
-        private readonly string defaultCategory = "Import";
-        private readonly string titleErrorMessage = "Could not import recipe";
-
         public AdvancedRecipeFileManger(IRecipeFileLoader recipeLoader, IRecipeFileSaver recipeFileSaver, PathServiceBase pathService)
+            : base(recipeLoader, recipeFileSaver, pathService)
         {
-            mRecipeLoader = recipeLoader;
-            mRecipeSaver = recipeFileSaver;
-            mPathService = pathService;
-            System.IO.Directory.CreateDirectory(mPathService.CreatePath(mPathService.AdvancedRecipeLocation, defaultCategory));
         }
 
-        public ToneRecipeInfo[] LoadRecipeInfo(string category)
-        {
-            var Recipes = LoadRecipesOfCategory(category);
-            ToneRecipeInfo[] RecipeInfos = new ToneRecipeInfo[Recipes.Length];
-            for (int i = 0; i < Recipes.Length; i++) { RecipeInfos[i] = GetInfoFromRecipe(category, Recipes[i]); }
-            return RecipeInfos;
-        }
+        protected override string RecipeLocation => mPathService.AdvancedRecipeLocation;
 
-        public ToneRecipe LoadRecipe(ToneRecipeInfo recipeInfo)
+        protected override bool IsImportedRecipeType(RecipeTypes recipeType)
         {
-            var path = mPathService.CreatePath(mPathService.AdvancedRecipeLocation, recipeInfo.Category);
-            if (Directory.Exists(path)) { return mRecipeLoader.LoadRecipe(mPathService.CreatePath(path, recipeInfo.Name)); }
-            throw new Exception("category " + recipeInfo.Category + " does not exist");
-        }
-
-        public ToneRecipe[] LoadRecipesOfCategory(string category)
-        {
-            var path = mPathService.CreatePath(mPathService.AdvancedRecipeLocation, category);
-            if (Directory.Exists(path)) { return mRecipeLoader.LoadRecipes(path); }
-            throw new Exception("category " + category + " does not exist");
-        }
-
-        public void StoreRecipe(string category, ToneRecipe recipe)
-        {
-            var path = mPathService.CreatePath(mPathService.AdvancedRecipeLocation, category);
-            mRecipeSaver.StoreRecipe(path, recipe);
-        }
-
-        public void RemoveRecipe(ToneRecipeInfo recipeInfo)
-        {
-            File.Delete(mPathService.CreatePath(mPathService.AdvancedRecipeLocation, recipeInfo.Category, recipeInfo.Name));
-        }
-
-        public void RemoveRecipe(string category, string name)
-        {
-            File.Delete(mPathService.CreatePath(mPathService.AdvancedRecipeLocation, category, name));
-        }
-
-        public string GetLocation(ToneRecipeInfo recipeInfo)
-        {
-            return mPathService.CreatePath(mPathService.AdvancedRecipeLocation, recipeInfo.Category, recipeInfo.Name);
-        }
-
-        public void ImportRecipe(string filePath)
-        {
-            try
-            {
-                ToneRecipe recipe = LoadImportRecipe(filePath);
-                StoreImportRecipe(recipe);
-            }
-            catch (Exception ex) { }
-        }
-
-        private ToneRecipeInfo GetInfoFromRecipe(string category, ToneRecipe recipe) { return new ToneRecipeInfo(recipe.Name, recipe.RecipeType, category); }
-
-        private ToneRecipe LoadImportRecipe(string filePath)
-        {
-            try
-            {
-                ToneRecipe recipe = mRecipeLoader.LoadRecipe(filePath);
-                return recipe;
-            }
-            catch (Exception ex)
-            {
-                Application.Current.MainPage.DisplayAlert(titleErrorMessage, "Invalid recipe file selected", "ok");
-                throw new Exception(ex.Message);
-            }
-        }
-
-        private void StoreImportRecipe(ToneRecipe recipe)
-        {
-            try
-            {
-                if (recipe.RecipeType != RecipeTypes.coffeeAdvanced && recipe.RecipeType != RecipeTypes.teaAdvanced) { throw new Exception("Invalid recipe type"); }
-                StoreRecipe(defaultCategory, recipe);
-            }
-            catch (Exception ex)
-            {
-                Application.Current.MainPage.DisplayAlert(titleErrorMessage, ex.Message, "ok");
-                throw new Exception(ex.Message);
-            }
+            return recipeType == RecipeTypes.coffeeAdvanced || recipeType == RecipeTypes.teaAdvanced;
         }
     }
 }

@@ -7,7 +7,7 @@ namespace Tone.Recipe.Database.Freestyle
     {
         private IRecipeFileSaver mRecipeSaver;
         private IRecipeFileLoader mRecipeLoader;
-        private PathServiceBase mPathService;
+        protected PathServiceBase mPathService;
 
         private readonly string defaultCategory = "Import";
         private readonly string titleErrorMessage = "Could not import recipe";
@@ -17,7 +17,14 @@ namespace Tone.Recipe.Database.Freestyle
             mRecipeLoader = recipeLoader;
             mRecipeSaver = recipeFileSaver;
             mPathService = pathService;
-            System.IO.Directory.CreateDirectory(mPathService.CreatePath(mPathService.FreestyleRecipeLocation, defaultCategory));
+            System.IO.Directory.CreateDirectory(mPathService.CreatePath(RecipeLocation, defaultCategory));
+        }
+
+        protected virtual string RecipeLocation => mPathService.FreestyleRecipeLocation;
+
+        protected virtual bool IsImportedRecipeType(RecipeTypes recipeType)
+        {
+            return recipeType == RecipeTypes.coffeeFreestyle || recipeType == RecipeTypes.teaFreestyle;
         }
 
         public ToneRecipeInfo[] LoadRecipeInfo(string category)
@@ -30,37 +37,37 @@ namespace Tone.Recipe.Database.Freestyle
 
         public ToneRecipe LoadRecipe(ToneRecipeInfo recipeInfo)
         {
-            var path = mPathService.CreatePath(mPathService.FreestyleRecipeLocation, recipeInfo.Category);
+            var path = mPathService.CreatePath(RecipeLocation, recipeInfo.Category);
             if (Directory.Exists(path)) { return mRecipeLoader.LoadRecipe(mPathService.CreatePath(path, recipeInfo.Name)); }
             throw new Exception("category " + recipeInfo.Category + " does not exist");
         }
 
         public ToneRecipe[] LoadRecipesOfCategory(string category)
         {
-            var path = mPathService.CreatePath(mPathService.FreestyleRecipeLocation, category);
+            var path = mPathService.CreatePath(RecipeLocation, category);
             if (Directory.Exists(path)) { return mRecipeLoader.LoadRecipes(path); }
             throw new Exception("category " + category + " does not exist");
         }
 
         public void StoreRecipe(string category, ToneRecipe recipe)
         {
-            var path = mPathService.CreatePath(mPathService.FreestyleRecipeLocation, category);
+            var path = mPathService.CreatePath(RecipeLocation, category);
             mRecipeSaver.StoreRecipe(path, recipe);
         }
 
         public void RemoveRecipe(ToneRecipeInfo recipeInfo)
         {
-            File.Delete(mPathService.CreatePath(mPathService.FreestyleRecipeLocation, recipeInfo.Category, recipeInfo.Name));
+            File.Delete(mPathService.CreatePath(RecipeLocation, recipeInfo.Category, recipeInfo.Name));
         }
 
         public void RemoveRecipe(string category, string name)
         {
-            File.Delete(mPathService.CreatePath(mPathService.FreestyleRecipeLocation, category, name));
+            File.Delete(mPathService.CreatePath(RecipeLocation, category, name));
         }
 
         public string GetLocation(ToneRecipeInfo recipeInfo)
         {
-            return mPathService.CreatePath(mPathService.FreestyleRecipeLocation, recipeInfo.Category, recipeInfo.Name);
+            return mPathService.CreatePath(RecipeLocation, recipeInfo.Category, recipeInfo.Name);
         }
 
         public void ImportRecipe(string filePath)
@@ -93,7 +100,7 @@ namespace Tone.Recipe.Database.Freestyle
         {
             try
             {
-                if (recipe.RecipeType != RecipeTypes.coffeeFreestyle && recipe.RecipeType != RecipeTypes.teaFreestyle) { throw new Exception("Invalid recipe type"); }
+                if (!IsImportedRecipeType(recipe.RecipeType)) { throw new Exception("Invalid recipe type"); }
                 StoreRecipe(defaultCategory, recipe);
             }
             catch (Exception ex)
