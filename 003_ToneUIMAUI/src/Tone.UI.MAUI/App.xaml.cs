@@ -20,7 +20,7 @@ namespace Tone.UI.MAUI
             if(SettingsManager.Instance.IsInitialLaunch)
                 SettingsManager.Instance.IsInitialLaunch = false;
             
-            if(SettingsManager.Instance.AppVersionNumber <= 300)
+            if(SettingsManager.Instance.AppVersionNumber < 300)
             {
                 SettingsManager.Instance.AppVersionNumber = 300;
                 new LegacyRecipeImporter().ImportLegacyRecipes();

@@ -158,6 +158,20 @@ namespace Tone.Tests.UI.Settings
             Assert.Contains("Legacy bold", proven);
             Assert.Contains("Legacy pulses", advanced);
             Assert.Equal((false, 300), (Stored().IsInitialLaunch, Stored().AppVersionNumber));
+
+            // the user deletes the imported recipe; a later start (settings at 300) does not import it again
+            var imported = Path.Combine(new Touch03PathService().BasicRecipeLocation, "tea bold", "Legacy bold");
+            File.Delete(imported);
+            var running = Microsoft.Maui.Controls.Application.Current;
+            try
+            {
+                MauiProgram.CreateMauiApp();
+            }
+            finally
+            {
+                Microsoft.Maui.Controls.Application.Current = running;
+            }
+            Assert.False(File.Exists(imported));
         }
     }
 }

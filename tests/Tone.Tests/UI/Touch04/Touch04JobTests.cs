@@ -404,6 +404,12 @@ public class Touch04JobTests : IDisposable
             // saved under its default name, which shows the units
             SaveWater("", "Import", "10.5", "190");
             Assert.Contains("\"VolumeInMl\":311", File.ReadAllText(Path.Combine(TestAppData.Directory, "Touch04/Water Recipes/Import/Water 10_52oz 190")));
+
+            // reopened in °F, it shows what was saved
+            (input.Water.Value, input.Temperature.Value) = ("5", "150");
+            Tap(t.WaterMenu.EditRecipeButton);
+            Tap(Find(t.WaterMenu.RecipeEditMenu.Recipes, "Water 10_52oz 190"));
+            Assert.Equal(("10.52", "190"), (input.Water.Value, input.Temperature.Value));
         }
         finally
         {

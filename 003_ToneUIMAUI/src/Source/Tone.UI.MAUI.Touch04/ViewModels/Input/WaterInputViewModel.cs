@@ -69,7 +69,7 @@ public class WaterInputViewModel : BaseViewModel
 
     public void SetTemperature(double temperature)
     {
-        Temperature.Value = temperature.ToString();
+        Temperature.Temperature = temperature;
     }
 
     private bool AreInputsValidValid()
