@@ -39,12 +39,12 @@ namespace Tone.Machine.Simulator
             }
         }
 
-        public SimulatedMachine Start(MachineTypes machineType)
+        public SimulatedMachine Start(MachineTypes machineType, bool legacyFirmware = false)
         {
             lock (mMachines)
             {
                 int number = mMachines.Count(m => m.MachineType == machineType) + 1;
-                var machine = new SimulatedMachine(machineType, IPAddress.Parse($"127.0.0.{mNextHost++}"), number);
+                var machine = new SimulatedMachine(machineType, IPAddress.Parse($"127.0.0.{mNextHost++}"), number, legacyFirmware);
                 mMachines.Add(machine);
                 return machine;
             }

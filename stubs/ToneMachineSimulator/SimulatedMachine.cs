@@ -1,6 +1,8 @@
 // Stands in for the Tone machines (a device): one simulated Touch03, Touch04 or TouchE on a loopback address. It speaks
-// the machines' TCP protocol on port 50000 (handshake, parameter and recipe read/write, firmware pages), keeps what is
-// written to it and logs each request it serves on standard output.
+// the machines' TCP protocol on port 50000 (handshake, parameter and recipe read/write, firmware pages, streaming of
+// its program data over UDP), keeps what is written to it and logs each request it serves on standard output.
+// A TouchE with the older firmware (legacyFirmware) answers discovery with "\xFF\xFFTouchE" and keeps its recipes and
+// program data in the layouts that Tone.Machine.Legacy reads.
 using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography;
@@ -30,6 +32,7 @@ namespace Tone.Machine.Simulator
         private readonly TcpListener mListener;
         private readonly UdpClient mReplyClient;
         private int mCheckedPages;
+        private CancellationTokenSource mStreaming;
 
         public MachineTypes MachineType { get; }
 
@@ -41,9 +44,12 @@ namespace Tone.Machine.Simulator
 
         public bool FirmwareActivated { get; private set; }
 
-        public SimulatedMachine(MachineTypes machineType, IPAddress address, int number)
+        public bool LegacyFirmware { get; }
+
+        public SimulatedMachine(MachineTypes machineType, IPAddress address, int number, bool legacyFirmware = false)
         {
             MachineType = machineType;
+            LegacyFirmware = legacyFirmware;
             Address = address;
             byte host = address.GetAddressBytes()[3];
             MacAddress = new byte[] { 0x02, 0x54, 0x4F, 0x4E, (byte)machineType, host };
@@ -53,7 +59,9 @@ namespace Tone.Machine.Simulator
             int slots = machineType == MachineTypes.Touch04 ? 8 : 4;
             for (int slot = 0; slot < slots; slot++)
             {
-                mRecipes[slot] = RecipeBody(SampleRecipe(machineType, slot, slot < 4 ? $"Recipe {slot + 1}" : $"Water {slot - 3}"));
+                mRecipes[slot] = legacyFirmware
+                    ? LegacyTouchERecipe(slot, $"Recipe {slot + 1}").ToRaw()
+                    : RecipeBody(SampleRecipe(machineType, slot, slot < 4 ? $"Recipe {slot + 1}" : $"Water {slot - 3}"));
             }
 
             mListener = new TcpListener(address, TcpPort);
@@ -125,6 +133,20 @@ namespace Tone.Machine.Simulator
             }
         }
 
+        /// <summary>
+        /// A plausible recipe for a slot of a TouchE with the older firmware, in that firmware's layout.
+        /// </summary>
+        public static Legacy.TouchERecipe LegacyTouchERecipe(int slot, string name)
+        {
+            return new Legacy.TouchERecipe
+            {
+                Number = slot, Name = name, TimeStamp = "240101120000", Volume = 40,
+                PreinfusionTemperature = 93, PreinfusionFlow = 3, PreinfusionVolume = 5, PreinfusionPressure = 2, PreinfusionToTurbulenceDelay = 5,
+                TurbulenceTemperature = 93, TurbulencePressure = 9, TurbulenceTransitionTime = 2, TurbulenceMaintainTime = 10, TurbulenceToDevelopementDelay = 2,
+                DevelopementTemperature = 92, DevelopementFlow = 2, DevelopementPressure = 9, DevelopementTransitionTime = 3
+            };
+        }
+
         private static byte[] RecipeBody(ToneRecipe recipe)
         {
             switch (recipe)
@@ -146,7 +168,10 @@ namespace Tone.Machine.Simulator
             if (MachineType == MachineTypes.TouchE)
             {
                 mParameters[5] = Ascii($"E{host:D5}");
-                mParameters[21] = Doubles(92.5, 93.1, 2.4, 9.0);
+                // program data: the older firmware keeps 14 big-endian values (time, temperatures, heater, flow, pressure, pump, volumes)
+                mParameters[21] = LegacyFirmware
+                    ? BigEndian(1234, 930, 925, 931, 1234, 800, 785, 30, 295, 900, 885, 650, 4000, 3600)
+                    : Doubles(92.5, 93.1, 2.4, 9.0);
                 return;
             }
 
@@ -164,6 +189,8 @@ namespace Tone.Machine.Simulator
                 mParameters[13] = new byte[] { 0, 1 };
                 mParameters[14] = BigEndian(1000);
                 mParameters[17] = new byte[] { 0 };
+                // program data: time, temperature set and actual, E-FAST voltage raw and calibrated, heater set and actual, flow set and actual, valve
+                mParameters[21] = BigEndian(1234, 930, 925, 1234, 1240, 800, 785, 40, 395, 500);
                 mParameters[22] = new byte[] { 1 };
             }
             else
@@ -200,7 +227,9 @@ namespace Tone.Machine.Simulator
         {
             byte[] reply = MachineType == MachineTypes.Touch03
                 ? mBroadcastMessage
-                : Concat(mBroadcastMessage, MacAddress, new[] { (byte)MachineType }, Ascii(Firmware));
+                : LegacyFirmware
+                    ? Concat(mBroadcastMessage[..2], Ascii("TouchE"))
+                    : Concat(mBroadcastMessage, MacAddress, new[] { (byte)MachineType }, Ascii(Firmware));
             try
             {
                 mReplyClient.Send(reply, reply.Length, requester);
@@ -221,6 +250,7 @@ namespace Tone.Machine.Simulator
 
         public void Stop()
         {
+            mStreaming?.Cancel();
             mListener.Stop();
             mReplyClient.Dispose();
             Log("stopped");
@@ -305,13 +335,24 @@ namespace Tone.Machine.Simulator
                     case 2 when request[1] == 0:
                         byte[] value = mParameters.GetValueOrDefault(request[3]);
                         Log($"read parameter {request[3]}" + (value == null ? ": not available" : $" = {Show(value)}"));
-                        return value == null ? Ascii(NotAvailable) : Concat(request[..4], new[] { (byte)value.Length }, value);
+                        return value == null ? Ascii(NotAvailable) : Concat(request[..4], new[] { (byte)Math.Min(value.Length, 255) }, value);
                     case 2:
-                        for (int i = 0, index = 3; i < request[2]; i++, index += 2 + request[index + 1])
+                        for (int i = 0, index = 3, size = 0; i < request[2]; i++, index += 2 + size)
                         {
-                            mParameters[request[index]] = request[(index + 2)..(index + 2 + request[index + 1])];
+                            // the size byte 255 stands for a longer value: the rest of the message
+                            size = request[index + 1] == 255 ? request.Length - index - 2 : request[index + 1];
+                            mParameters[request[index]] = request[(index + 2)..(index + 2 + size)];
                             Log($"parameter {request[index]} written: {Show(mParameters[request[index]])}");
                         }
+                        return null;
+                    case 3 when request[1] == 1:
+                        var destination = new IPEndPoint(new IPAddress(new[] { request[7], request[6], request[5], request[4] }), request[8] << 8 | request[9]);
+                        Log($"streaming (mode {request[2]}) to {destination} every {request[3]} ms");
+                        Stream(destination, request[3]);
+                        return null;
+                    case 3:
+                        Log("streaming stopped");
+                        mStreaming?.Cancel();
                         return null;
                     case 4:
                         mFirmwarePages.Clear();
@@ -336,6 +377,32 @@ namespace Tone.Machine.Simulator
                         return null;
                 }
             }
+        }
+
+        /// <summary>
+        /// Sends the current program data to the destination every interval until streaming stops, then "finished".
+        /// </summary>
+        private void Stream(IPEndPoint destination, int intervalInMs)
+        {
+            mStreaming?.Cancel();
+            var streaming = mStreaming = new CancellationTokenSource();
+            Task.Run(async () =>
+            {
+                try
+                {
+                    while (!streaming.IsCancellationRequested)
+                    {
+                        byte[] programData = Parameter(21);
+                        mReplyClient.Send(programData, programData.Length, destination);
+                        await Task.Delay(intervalInMs);
+                    }
+                    mReplyClient.Send(Ascii("finished"), 8, destination);
+                }
+                catch (ObjectDisposedException)
+                {
+                    // the machine stopped
+                }
+            });
         }
 
         private static string Show(byte[] value)

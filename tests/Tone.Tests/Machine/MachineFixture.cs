@@ -33,8 +33,8 @@ namespace Tone.Tests.Machine
         public MachineFixture()
         {
             var types = new[] { MachineTypes.Touch03, MachineTypes.Touch04, MachineTypes.TouchE };
-            Read = types.Select(Simulator.Start).ToArray();
-            Written = types.Select(Simulator.Start).ToArray();
+            Read = types.Select(t => Simulator.Start(t)).ToArray();
+            Written = types.Select(t => Simulator.Start(t)).ToArray();
 
             Touch03Connections = new Touch03MachineConnectionManager(Watcher);
             Touch04Connections = new Touch04MachineConnectionManager(Watcher);

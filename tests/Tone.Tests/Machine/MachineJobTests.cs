@@ -178,5 +178,79 @@ namespace Tone.Tests.Machine
                 deviceManager.Stop();
             }
         }
+
+        [Fact]
+        public async Task LegacyDeviceManagerFindsAnOlderTouchEWhoseRecipesAndControlSettingsAreWrittenAndReadBack()
+        {
+            var machine = f.Simulator.Start(MachineTypes.TouchE, legacyFirmware: true);
+            string ip = machine.Address.ToString();
+            var deviceManager = new Tone.Machine.Legacy.DeviceManager();
+            deviceManager.Start();
+            try
+            {
+                Tone.Machine.Legacy.TouchE.TouchE touchE = null;
+                await Until(() => (touchE = deviceManager.ToneDevices.OfType<Tone.Machine.Legacy.TouchE.TouchE>().FirstOrDefault(d => d.IpAddress == ip)) != null);
+                Assert.Equal(Enumerable.Range(0, 4).Select(machine.Recipe), Enumerable.Range(0, 4).Select(n => touchE.GetRecipe(n).ToRaw()));
+
+                var recipe = SimulatedMachine.LegacyTouchERecipe(2, "Ristretto");
+                recipe.DevelopementFlow = 1;
+                touchE.SetRecipe(recipe);
+                var table = touchE.TemperatureControlSetting;
+                table[6, 4].FlowDiffGainValue = 1.5;
+                table[6, 4].PhaseCompensationValues[5] = 4.25;
+                touchE.TemperatureControlSetting = table;
+                touchE.PressureControlSetting = new Tone.Machine.Legacy.TouchE.PressureControlSetting { kp = 0.03, ki = 0.4, kd = 0.1, offsetArr = Enumerable.Range(50, 10).ToArray() };
+                touchE.WaterHeaterPower = new Tone.Machine.Legacy.TouchE.WaterHeaterPower { LowLevel = 800, HighLevel = 2000 };
+
+                var again = new Tone.Machine.Legacy.TouchE.TouchE(ip);
+                Assert.Equal(recipe.ToRaw(), again.GetRecipe(2).ToRaw());
+                Assert.Equal(980, machine.Parameter(12).Length);
+                Assert.Equal((1.5, 4.25), (again.TemperatureControlSetting[6, 4].FlowDiffGainValue, again.TemperatureControlSetting[6, 4].PhaseCompensationValues[5]));
+                Assert.Equal((0.03, 0.4, 0.1, 59), (again.PressureControlSetting.kp, again.PressureControlSetting.ki, again.PressureControlSetting.kd, again.PressureControlSetting.offsetArr[9]));
+                Assert.Equal((800, 2000), (again.WaterHeaterPower.LowLevel, again.WaterHeaterPower.HighLevel));
+            }
+            finally
+            {
+                deviceManager.Stop();
+                f.Simulator.Stop(machine);
+            }
+        }
+
+        [Fact]
+        public async Task LegacyProgramDataIsReadAndStreamedUntilStopped()
+        {
+            var touchEMachine = f.Simulator.Start(MachineTypes.TouchE, legacyFirmware: true);
+            try
+            {
+                int[] Held(SimulatedMachine machine, params int[] indices) =>
+                    indices.Select(i => BinaryPrimitives.ReadInt32BigEndian(machine.Parameter(21).AsSpan(4 * i))).ToArray();
+
+                var touch03 = new Tone.Machine.Legacy.Touch03.Touch03(f.Read[0].Address.ToString()).ProgramData;
+                var touchE = new Tone.Machine.Legacy.TouchE.TouchE(touchEMachine.Address.ToString()).ProgramData;
+                Assert.Equal(Held(f.Read[0], 0, 3, 8, 9), new[] { touch03.ProgramTime * 10, touch03.EfastVoltage * 1000, touch03.FlowActualValue * 100, touch03.ValveSetpoint * 10 }.Select(v => (int)Math.Round(v)));
+                Assert.Equal(Held(touchEMachine, 0, 4, 10, 13), new[] { touchE.ProgramTime * 10, touchE.EfastVoltage * 1000, touchE.PressureActualValue * 100, touchE.VolumeOutActualValue * 100 }.Select(v => (int)Math.Round(v)));
+
+                var received = new System.Collections.Concurrent.ConcurrentQueue<byte[]>();
+                int port;
+                using (var free = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 0)))
+                {
+                    port = ((System.Net.IPEndPoint)free.Client.LocalEndPoint).Port;
+                }
+                var com = new Tone.Machine.Legacy.ComInterface(f.Read[0].Address.ToString());
+                Assert.Equal(0, com.startStream(1, 20, "127.0.0.1", port, received.Enqueue));
+                await Until(() => received.Count >= 3);
+                Assert.Equal(0, com.stopStreaming());
+                await Task.Delay(200);
+                int count = received.Count;
+                await Task.Delay(200);
+
+                Assert.Equal(count, received.Count);
+                Assert.All(received, datagram => Assert.Equal(f.Read[0].Parameter(21), datagram));
+            }
+            finally
+            {
+                f.Simulator.Stop(touchEMachine);
+            }
+        }
     }
 }
