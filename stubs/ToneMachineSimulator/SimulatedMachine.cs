@@ -335,7 +335,7 @@ namespace Tone.Machine.Simulator
                     case 2 when request[1] == 0:
                         byte[] value = mParameters.GetValueOrDefault(request[3]);
                         Log($"read parameter {request[3]}" + (value == null ? ": not available" : $" = {Show(value)}"));
-                        return value == null ? Ascii(NotAvailable) : Concat(request[..4], new[] { (byte)Math.Min(value.Length, 255) }, value);
+                        return value == null ? Ascii(NotAvailable) : Concat(request[..4], new[] { (byte)value.Length }, value);
                     case 2:
                         for (int i = 0, index = 3, size = 0; i < request[2]; i++, index += 2 + size)
                         {
