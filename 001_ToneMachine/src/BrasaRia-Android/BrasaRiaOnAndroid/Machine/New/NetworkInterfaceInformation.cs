@@ -35,6 +35,10 @@ namespace Tone.Machine.New
                     {
                         continue;
                     }
+                    finally
+                    {
+                        thisUdpClient.Close();
+                    }
 
                     addresses.Add(ip);
                 }
