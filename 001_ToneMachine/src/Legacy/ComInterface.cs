@@ -235,14 +235,6 @@ namespace Tone.Machine.Legacy
             Del callback
             )
         {
-            // start udp receiver to get measurements asynchronously
-            System.Net.IPEndPoint endPoint = new System.Net.IPEndPoint(System.Net.IPAddress.Parse(destinationIp), destinationPort);
-            UdpClient udpClient = new UdpClient(endPoint);
-
-            var udpState = new UdpState { endPoint = endPoint, udpClient = udpClient, callback = callback };
-
-            udpClient.BeginReceive(new AsyncCallback(udpReceiveCallback), udpState);
-
             // generate correct buffer
             int ii = 0;
             byte[] buffer = new byte[10];
@@ -261,6 +253,15 @@ namespace Tone.Machine.Legacy
             // send to device:
             if (client!.open(IpAddress, tcpPort) != 0)
                 return 1;
+
+            // start udp receiver to get measurements asynchronously
+            System.Net.IPEndPoint endPoint = new System.Net.IPEndPoint(System.Net.IPAddress.Parse(destinationIp), destinationPort);
+            UdpClient udpClient = new UdpClient(endPoint);
+
+            var udpState = new UdpState { endPoint = endPoint, udpClient = udpClient, callback = callback };
+
+            udpClient.BeginReceive(new AsyncCallback(udpReceiveCallback), udpState);
+
             client.write(buffer);
             client.close();
 
@@ -506,6 +507,7 @@ namespace Tone.Machine.Legacy
             if (String.Compare(Encoding.ASCII.GetString(data), "finished") == 0)
             {
                 System.Console.WriteLine("udp stream finished");
+                udpClient.Close();
                 return;
             }
             else
