@@ -74,49 +74,61 @@ namespace Tone.Machine.New
 
         public async Task SendAsync(string machineIdentifier, Touch04Recipe recipe)
         {
-            if (mMachineConnections.ContainsKey(machineIdentifier))
+            Touch04MachineConnection connection;
+            lock (mLock) mMachineConnections.TryGetValue(machineIdentifier, out connection);
+            if (connection != null)
             {
-                await mMachineConnections[machineIdentifier].SendRecipeAsync(recipe);
+                await connection.SendRecipeAsync(recipe);
             }
         }
 
         public async Task SendAsync(string machineIdentifier, SerialNumberParameter serialNumber)
         {
-            if (mMachineConnections.ContainsKey(machineIdentifier))
+            Touch04MachineConnection connection;
+            lock (mLock) mMachineConnections.TryGetValue(machineIdentifier, out connection);
+            if (connection != null)
             {
-                await mMachineConnections[machineIdentifier].SendParameterAsync(serialNumber);
+                await connection.SendParameterAsync(serialNumber);
             }
         }
 
         public async Task SendAsync(string machineIdentifier, NameParameter name)
         {
-            if (mMachineConnections.ContainsKey(machineIdentifier))
+            Touch04MachineConnection connection;
+            lock (mLock) mMachineConnections.TryGetValue(machineIdentifier, out connection);
+            if (connection != null)
             {
-                await mMachineConnections[machineIdentifier].SendParameterAsync(name);
+                await connection.SendParameterAsync(name);
             }
         }
 
         public async Task SendAsync(string machineIdentifier, LocationParameter location)
         {
-            if (mMachineConnections.ContainsKey(machineIdentifier))
+            Touch04MachineConnection connection;
+            lock (mLock) mMachineConnections.TryGetValue(machineIdentifier, out connection);
+            if (connection != null)
             {
-                await mMachineConnections[machineIdentifier].SendParameterAsync(location);
+                await connection.SendParameterAsync(location);
             }
         }
 
         public async Task SendAsync(string machineIdentifier, SetParameter set)
         {
-            if (mMachineConnections.ContainsKey(machineIdentifier))
+            Touch04MachineConnection connection;
+            lock (mLock) mMachineConnections.TryGetValue(machineIdentifier, out connection);
+            if (connection != null)
             {
-                await mMachineConnections[machineIdentifier].SendParameterAsync(set);
+                await connection.SendParameterAsync(set);
             }
         }
 
         public async Task SendAsync(string machineIdentifier, FlowCalibrationParameter flowCalibration)
         {
-            if (mMachineConnections.ContainsKey(machineIdentifier))
+            Touch04MachineConnection connection;
+            lock (mLock) mMachineConnections.TryGetValue(machineIdentifier, out connection);
+            if (connection != null)
             {
-                await mMachineConnections[machineIdentifier].SendParameterAsync(flowCalibration);
+                await connection.SendParameterAsync(flowCalibration);
             }
         }
 
@@ -127,33 +139,41 @@ namespace Tone.Machine.New
         /// <param name="temperatureCalibration">The calibration values to send.</param>
         public async Task SendAsync(string machineIdentifier, Touch04TemperatureCalibrationParameter temperatureCalibration)
         {
-            if (mMachineConnections.ContainsKey(machineIdentifier))
+            Touch04MachineConnection connection;
+            lock (mLock) mMachineConnections.TryGetValue(machineIdentifier, out connection);
+            if (connection != null)
             {
-                await mMachineConnections[machineIdentifier].SendParameterAsync(temperatureCalibration);
+                await connection.SendParameterAsync(temperatureCalibration);
             }
         }
 
         public async Task SendAsync(string machineIdentifier, BasketLockingParameter basketLocking)
         {
-            if (mMachineConnections.ContainsKey(machineIdentifier))
+            Touch04MachineConnection connection;
+            lock (mLock) mMachineConnections.TryGetValue(machineIdentifier, out connection);
+            if (connection != null)
             {
-                await mMachineConnections[machineIdentifier].SendParameterAsync(basketLocking);
+                await connection.SendParameterAsync(basketLocking);
             }
         }
 
         public void UpdateFirmware(string machineIdentifier, List<byte[]> firmwarePages)
         {
-            if (mMachineConnections.ContainsKey(machineIdentifier))
+            Touch04MachineConnection connection;
+            lock (mLock) mMachineConnections.TryGetValue(machineIdentifier, out connection);
+            if (connection != null)
             {
-                mMachineConnections[machineIdentifier].UpdateFirmware(firmwarePages);
+                connection.UpdateFirmware(firmwarePages);
             }
         }
 
         public LiveValueParameter ReadLiveValue(string machineIdentifier)
         {
-            if (mMachineConnections.ContainsKey(machineIdentifier))
+            Touch04MachineConnection connection;
+            lock (mLock) mMachineConnections.TryGetValue(machineIdentifier, out connection);
+            if (connection != null)
             {
-                return mMachineConnections[machineIdentifier].ReadLiveValues();
+                return connection.ReadLiveValues();
             }
             else
             {
