@@ -49,9 +49,15 @@ namespace Tone.Machine.New
             MacAddress = macAddress;
 
             mComInterfaces.Open();
-            ReadParameters();
-            ReadRecipes();
-            mComInterfaces.Close();
+            try
+            {
+                ReadParameters();
+                ReadRecipes();
+            }
+            finally
+            {
+                mComInterfaces.Close();
+            }
             Name = "TouchETestMachine";
         }
 
