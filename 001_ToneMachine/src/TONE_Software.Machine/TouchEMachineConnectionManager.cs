@@ -71,17 +71,21 @@ namespace Tone.Machine.New
 
         public async Task SendAsync(string machineIdentifier, TouchERecipe recipe)
         {
-            if (mMachineConnections.ContainsKey(machineIdentifier))
+            TouchEMachineConnection connection;
+            lock (mLock) mMachineConnections.TryGetValue(machineIdentifier, out connection);
+            if (connection != null)
             {
-                await mMachineConnections[machineIdentifier].SendRecipeAsync(recipe);
+                await connection.SendRecipeAsync(recipe);
             }
         }
 
         public LiveValueParameter ReadLiveValue(string machineIdentifier)
         {
-            if (mMachineConnections.ContainsKey(machineIdentifier))
+            TouchEMachineConnection connection;
+            lock (mLock) mMachineConnections.TryGetValue(machineIdentifier, out connection);
+            if (connection != null)
             {
-                return mMachineConnections[machineIdentifier].ReadLiveValues();
+                return connection.ReadLiveValues();
             }
             else
             {
