@@ -44,12 +44,14 @@ namespace Tone.Machine.New
                 SendFirmware(firmwarePages);
                 CheckFirmware(firmwarePages);
                 FinishFirmwareUpdate();
-
-                mComInterfaces.Close();
             }
             catch(Exception e)
             {
                 throw new Exception("Firmware update failed: " + e.Message);
+            }
+            finally
+            {
+                mComInterfaces.Close();
             }
         }
         #endregion public members
