@@ -35,10 +35,15 @@ public class Touch04MachineConnection : ToneMachineConnectionBase
 
       mComInterfaces.Open();
 
-      ReadParameters();
-      ReadRecipes();
-
-      mComInterfaces.Close();
+      try
+      {
+         ReadParameters();
+         ReadRecipes();
+      }
+      finally
+      {
+         mComInterfaces.Close();
+      }
 
       if (Name == string.Empty)
       {
