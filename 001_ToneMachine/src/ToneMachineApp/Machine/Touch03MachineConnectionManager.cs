@@ -37,11 +37,14 @@ public class Touch03MachineConnectionManager
 
     public void Send(string ipAddress, SerialNumberParameter serialNumber)
     {
-        if (mMachineConnections.ContainsKey(ipAddress))
+        Touch03MachineConnection connection;
+        lock (mLock)
+            mMachineConnections.TryGetValue(ipAddress, out connection);
+        if (connection != null)
         {
             try
             {
-                mMachineConnections[ipAddress].SendParameter(serialNumber);
+                connection.SendParameter(serialNumber);
 
                 lock (mLock)
                 {
@@ -58,57 +61,81 @@ public class Touch03MachineConnectionManager
 
     public async Task SendAsync(string ipAddress, NameParameter name)
     {
-        if (mMachineConnections.ContainsKey(ipAddress))
-            await mMachineConnections[ipAddress].SendParameterAsync(name);
+        Touch03MachineConnection connection;
+        lock (mLock)
+            mMachineConnections.TryGetValue(ipAddress, out connection);
+        if (connection != null)
+            await connection.SendParameterAsync(name);
     }
     
     public async Task SendAsync(string ipAddress, LocationParameter locationCalibration)
     {
-        if (mMachineConnections.ContainsKey(ipAddress))
-            await mMachineConnections[ipAddress].SendParameterAsync(locationCalibration);
+        Touch03MachineConnection connection;
+        lock (mLock)
+            mMachineConnections.TryGetValue(ipAddress, out connection);
+        if (connection != null)
+            await connection.SendParameterAsync(locationCalibration);
     }
 
     public async Task SendAsync(string ipAddress, FlowCalibrationParameter flowCalibration)
     {
-        if (mMachineConnections.ContainsKey(ipAddress))
-            await mMachineConnections[ipAddress].SendParameterAsync(flowCalibration);
+        Touch03MachineConnection connection;
+        lock (mLock)
+            mMachineConnections.TryGetValue(ipAddress, out connection);
+        if (connection != null)
+            await connection.SendParameterAsync(flowCalibration);
     }
 
     public async Task SendAsync(string ipAddress, Touch03TemperatureCalibrationParameter temperatureCalibration)
     {
-        if (mMachineConnections.ContainsKey(ipAddress))
-            await mMachineConnections[ipAddress].SendParameterAsync(temperatureCalibration);
+        Touch03MachineConnection connection;
+        lock (mLock)
+            mMachineConnections.TryGetValue(ipAddress, out connection);
+        if (connection != null)
+            await connection.SendParameterAsync(temperatureCalibration);
     }
 
     public async Task SendAsync(string ipAddress, SetParameter set)
     {
-        if (mMachineConnections.ContainsKey(ipAddress))
+        Touch03MachineConnection connection;
+        lock (mLock)
+            mMachineConnections.TryGetValue(ipAddress, out connection);
+        if (connection != null)
         {
             lock (mLock)
             {
-                mMachineConnections[ipAddress].SkipRefresh = true;
+                connection.SkipRefresh = true;
             }
 
-            await mMachineConnections[ipAddress].SendSetAsync(set);
+            await connection.SendSetAsync(set);
         }
     }
 
     public async Task SendAsync(string ipAddress, DecalcifyTrackingParameter decalcifyInfo)
     {
-        if (mMachineConnections.ContainsKey(ipAddress))
-            await mMachineConnections[ipAddress].SendParameterAsync(decalcifyInfo);
+        Touch03MachineConnection connection;
+        lock (mLock)
+            mMachineConnections.TryGetValue(ipAddress, out connection);
+        if (connection != null)
+            await connection.SendParameterAsync(decalcifyInfo);
     }
 
     public async Task SendRecipeAsync(string ipAddress, Touch03Recipe recipe)
     {        
-        if (mMachineConnections.ContainsKey(ipAddress))
-            await mMachineConnections[ipAddress].SendRecipeAsync(recipe);
+        Touch03MachineConnection connection;
+        lock (mLock)
+            mMachineConnections.TryGetValue(ipAddress, out connection);
+        if (connection != null)
+            await connection.SendRecipeAsync(recipe);
     }
 
     public void UpdateFirmware(string ipAddress, List<byte[]> firmwarePages)
     {
-        if (mMachineConnections.ContainsKey(ipAddress))
-            mMachineConnections[ipAddress].UpgradeFirmware(firmwarePages);
+        Touch03MachineConnection connection;
+        lock (mLock)
+            mMachineConnections.TryGetValue(ipAddress, out connection);
+        if (connection != null)
+            connection.UpgradeFirmware(firmwarePages);
     }
 
     void Touch03MachineFound(string ipAddress)
