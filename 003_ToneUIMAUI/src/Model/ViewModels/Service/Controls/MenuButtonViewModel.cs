@@ -26,7 +26,7 @@ namespace Tone.UI.MAUI.ViewModels.Service.Controls
         }
 
 
-        private bool mIsSelected = true;
+        private bool mIsSelected;
         public virtual bool IsSelected
         {
             get => mIsSelected;
@@ -49,7 +49,7 @@ namespace Tone.UI.MAUI.ViewModels.Service.Controls
             }
         }
 
-        private Color background;
+        private Color background = new Color(0, 0, 0, 0);
         public Color Background
         {
             get => background;
