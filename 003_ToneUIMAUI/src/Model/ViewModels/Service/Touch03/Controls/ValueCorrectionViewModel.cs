@@ -214,7 +214,7 @@ namespace Tone.UI.MAUI.ViewModels.Service.Touch03.Controls
                 value += 0.001;
                 value = Math.Round(value, 3);
 
-                if (value <= FlowCalibrationParameter.MaxValue)
+                if (IsFlowCalibrationValueValid(value))
                 {
                     inputText = value.ToString();
                     FlowCalibrationValueInput.Value = inputText;
@@ -236,7 +236,7 @@ namespace Tone.UI.MAUI.ViewModels.Service.Touch03.Controls
                 value -= 0.001;
                 value = Math.Round(value, 3);
 
-                if (value >= FlowCalibrationParameter.MinValue)
+                if (IsFlowCalibrationValueValid(value))
                 {
                     inputText = value.ToString();
                     FlowCalibrationValueInput.Value = inputText;
@@ -257,7 +257,7 @@ namespace Tone.UI.MAUI.ViewModels.Service.Touch03.Controls
                 double value = System.Convert.ToDouble(inputText);
                 value++;
 
-                if (value <= maxCalibrationValue)
+                if (IsTemperatureCalibrationValueValid(value))
                 {
                     inputText = value.ToString();
                     TemperatureValueInput.Value = inputText;
@@ -278,7 +278,7 @@ namespace Tone.UI.MAUI.ViewModels.Service.Touch03.Controls
                 double value = System.Convert.ToDouble(inputText);
                 value--;
 
-                if (value >= minCalibrationValue)
+                if (IsTemperatureCalibrationValueValid(value))
                 {
                     inputText = value.ToString();
                     TemperatureValueInput.Value = inputText;
