@@ -424,7 +424,7 @@ public class BasicCoffeeRecipeCreationViewModel : BaseViewModel
         ValidateDripTimeInput();
         if (!DripTimeValueInput.IsInputValid) throw new Exception("Drip time input is invalid");
 
-        if (!DilutionInput.DilutionEnableButton.IsLeft && !DilutionInput.AreInputsValid()) throw new Exception("Dilution input is invalid");
+        if (DilutionInput.DilutionEnableButton.IsLeft && !DilutionInput.AreInputsValid()) throw new Exception("Dilution input is invalid");
     }
 
     void ValidateGroundCoffeeInput()
