@@ -236,8 +236,16 @@ namespace Tone.UI.MAUI
                 bool answer = await Microsoft.Maui.Controls.Application.Current.MainPage.DisplayAlert(title, message, accept, cancel);
                 if (answer)
                 {
-                    this.OverwriteSet();
-                    this.Close();
+                    try
+                    {
+                        this.OverwriteSet();
+                        this.Close();
+                    }
+                    catch (Exception ex)
+                    {
+                        this.IsError = true;
+                        this.ErrorMessage = ex.Message;
+                    }
                 }
             }
             catch (Exception ex)
