@@ -10,7 +10,7 @@ namespace Tone.UI.MAUI
     {
         public event Action<RecipeSelectionMenuButtonViewModel> Clicked = (button) => { };
 
-        private bool mIsSelected = true;
+        private bool mIsSelected;
 
         private bool isEnabled = true;
         public bool IsEnabled
@@ -68,7 +68,7 @@ namespace Tone.UI.MAUI
             }
         }
 
-        private Color background;
+        private Color background = new Color(0, 0, 0, 0);
         public Color Background
         {
             get => background;
