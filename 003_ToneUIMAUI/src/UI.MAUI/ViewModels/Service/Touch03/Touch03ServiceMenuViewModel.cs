@@ -265,8 +265,7 @@ namespace Tone.UI.MAUI.ViewModels.Service.Touch03
             {
                 mIsUpdating = true;
 
-                var machine = (Touch03MachineModel)mSelectedMachine.Model;
-                if (value != machine.FlowCalibrationValue)
+                if (mSelectedMachine.Model is Touch03MachineModel machine && value != machine.FlowCalibrationValue)
                     await mMachineManager.SendAsync(mSelectedMachine.SerialNumber, new FlowCalibrationParameter(ParameterIdentifiers.FlowCalibrationIdentifier1, value));
             }
         }
@@ -277,8 +276,7 @@ namespace Tone.UI.MAUI.ViewModels.Service.Touch03
             {
                 mIsUpdating = true;
 
-                var machine = (Touch03MachineModel)mSelectedMachine.Model;
-                if (value != machine.TemperatureCalibrationValue)
+                if (mSelectedMachine.Model is Touch03MachineModel machine && value != machine.TemperatureCalibrationValue)
                     await mMachineManager.SendAsync(mSelectedMachine.SerialNumber, new Touch03TemperatureCalibrationParameter(value));
             }
         }
