@@ -110,7 +110,7 @@ namespace Tone.UI.MAUI.ViewModels.Service.Touch04.Controls
                 var valueString = TemperatureValueInput[index].Value;
                 var value = Convert.ToDouble(valueString);
                 value += 0.01;
-                if (value <= maxCalibrationValue)
+                if (IsTemperatureCalibrationValueValid(value))
                 {
                     valueString = value.ToString();
                     TemperatureValueInput[index].Value = valueString;
@@ -127,7 +127,7 @@ namespace Tone.UI.MAUI.ViewModels.Service.Touch04.Controls
                 var valueString = TemperatureValueInput[index].Value;
                 var value = Convert.ToDouble(valueString);
                 value -= 0.01;
-                if (value >= minCalibrationValue)
+                if (IsTemperatureCalibrationValueValid(value))
                 {
                     valueString = value.ToString();
                     TemperatureValueInput[index].Value = valueString;

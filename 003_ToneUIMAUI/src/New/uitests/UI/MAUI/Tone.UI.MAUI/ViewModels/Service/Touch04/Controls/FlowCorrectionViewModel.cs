@@ -144,7 +144,7 @@ namespace Tone.UI.MAUI.ViewModels.Service.Touch04.Controls
                 doubleValue += 0.001;
                 doubleValue = Math.Round(doubleValue, 3);
 
-                if (doubleValue <= FlowCalibrationParameter.MaxValue)
+                if (IsFlowCalibrationValueValid(doubleValue))
                 {
                     value = doubleValue.ToString();
                     FlowCalibrationValueInputs[index].Value = value;
@@ -165,7 +165,7 @@ namespace Tone.UI.MAUI.ViewModels.Service.Touch04.Controls
                 doubleValue -= 0.001;
                 doubleValue = Math.Round(doubleValue, 3);
 
-                if (doubleValue >= FlowCalibrationParameter.MinValue)
+                if (IsFlowCalibrationValueValid(doubleValue))
                 {
                     value = doubleValue.ToString();
                     FlowCalibrationValueInputs[index].Value = value;
