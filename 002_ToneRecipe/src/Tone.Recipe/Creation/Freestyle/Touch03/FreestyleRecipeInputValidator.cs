@@ -39,7 +39,8 @@ namespace Tone.Recipe.Creation.Freestyle.Touch03
         {
             for (int i = 0; i < input.FreestylePulseInputs.Length; i++)
             {
-                if (input.FreestylePulseInputs[i].Volume / input.FreestylePulseInputs[i].Flow < mValueManager.MinPulseTime)
+                var pulseTime = input.FreestylePulseInputs[i].Volume / input.FreestylePulseInputs[i].Flow;
+                if (double.IsNaN(pulseTime) || double.IsInfinity(pulseTime) || pulseTime < mValueManager.MinPulseTime)
                     throw new System.Exception($"Pulse {i + 1} is invalid, pulse time must be at least {mValueManager.MinPulseTime}s");
             }
         }
