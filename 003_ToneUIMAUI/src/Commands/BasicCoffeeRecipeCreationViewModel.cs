@@ -318,9 +318,17 @@ public class BasicCoffeeRecipeCreationViewModel : BaseViewModel
         {
             if (await Microsoft.Maui.Controls.Application.Current.MainPage.DisplayAlert("Recipe already exists", "Recipe already exists. Do you want to overwrite?", "ok", "cancel"))
             {
-                OverwriteRecipe();
-                Close();
-                Closed.Invoke();
+                try
+                {
+                    OverwriteRecipe();
+                    Close();
+                    Closed.Invoke();
+                }
+                catch (Exception ex)
+                {
+                    IsError = true;
+                    ErrorMessage = ex.Message;
+                }
             }
         }
         catch (Exception e)

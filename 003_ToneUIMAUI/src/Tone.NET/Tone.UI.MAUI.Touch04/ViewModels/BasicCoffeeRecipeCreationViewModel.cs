@@ -383,9 +383,17 @@ public class BasicCoffeeRecipeCreationViewModel : BaseViewModel
             if (await Application.Current.MainPage.DisplayAlert("Recipe already exists", "Recipe already exists. Do you want to overwrite?",
                 "ok", "cancel"))
             {
-                OverwriteRecipe();
-                Close();
-                Closed();
+                try
+                {
+                    OverwriteRecipe();
+                    Close();
+                    Closed();
+                }
+                catch (Exception ex)
+                {
+                    IsError = true;
+                    ErrorMessage = ex.Message;
+                }
             }
         }
         catch(Exception e)

@@ -414,9 +414,17 @@ namespace Tone.UI.MAUI
                 var shouldRecipeBeOverwritten = await Application.Current.MainPage.DisplayAlert("Recipe already exists", "Recipe already exists. Do you want to overwrite?", "ok", "cancel");
                 if(shouldRecipeBeOverwritten)
                 {
-                    OverwriteRecipe();
-                    Close();
-                    Closed();
+                    try
+                    {
+                        OverwriteRecipe();
+                        Close();
+                        Closed();
+                    }
+                    catch (Exception ex)
+                    {
+                        IsError = true;
+                        ErrorMessage = ex.Message;
+                    }
                 }
             }
             catch (Exception e)
