@@ -246,6 +246,12 @@ namespace Tone.Tests.Machine
 
                 Assert.Equal(count, received.Count);
                 Assert.All(received, datagram => Assert.Equal(f.Read[0].Parameter(21), datagram));
+
+                f.Simulator.Stop(touchEMachine);
+                Assert.Equal(1, new Tone.Machine.Legacy.ComInterface(touchEMachine.Address.ToString()).startStream(1, 20, "127.0.0.1", port, received.Enqueue));
+                Assert.Equal(0, com.startStream(1, 20, "127.0.0.1", port, received.Enqueue));
+                await Until(() => received.Count >= count + 3);
+                Assert.Equal(0, com.stopStreaming());
             }
             finally
             {

@@ -85,6 +85,10 @@ namespace Tone.Tests.Recipe
                 new[] { new Freestyle04.FreestylePulseInputModel(true, 600, 93, 10, 0), new Freestyle04.FreestylePulseInputModel(false, 400, 80, 10, 5) }));
 
             StoreListLoadRemove(new FreestyleRecipeFileManger(new Touch04RecipeFileLoader(), new Touch04RecipeFileSaver(), touch04), touch04.FreestyleRecipeLocation, recipe);
+
+            // a pulse without flow would never end
+            Assert.StartsWith("Pulse 2 is invalid", Assert.Throws<Exception>(() => new Freestyle04.FreestyleRecipeCreator().CreateRecipe(new Freestyle04.FreestyleRecipeInputModel("Free", RecipeTypes.coffeeFreestyle, "", 60, 1000, 0,
+                new[] { new Freestyle04.FreestylePulseInputModel(true, 600, 93, 10, 0), new Freestyle04.FreestylePulseInputModel(false, 400, 80, 0, 5) }))).Message);
         }
 
         [Fact]

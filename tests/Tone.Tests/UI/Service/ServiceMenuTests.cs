@@ -142,6 +142,17 @@ namespace Tone.Tests.UI.Service
                     Array.ForEach(taps, tap => tap.ClickCommand.Execute(null));
                     await Until(() => (BinaryPrimitives.ReadUInt32BigEndian(touch03.Parameter(14)), BinaryPrimitives.ReadInt16BigEndian(touch03.Parameter(13))) == (flow, temperature));
                 }
+
+                // "-" on a flow factor typed above the maximum sends nothing; the temperature tap after it is sent
+                correction03.FlowCalibrationValueInput.Value = "1.5";
+                correction03.FlowCalibrationDecreaseButton.ClickCommand.Execute(null);
+                correction03.TemperatureDecreaseButton.ClickCommand.Execute(null);
+                await Until(() => BinaryPrimitives.ReadInt16BigEndian(touch03.Parameter(13)) == 0);
+                await Task.Delay(300);
+                Assert.Equal(1000u, BinaryPrimitives.ReadUInt32BigEndian(touch03.Parameter(14)));
+                correction03.FlowCalibrationValueInput.Value = "1";
+                correction03.TemperatureIncreaseButton.ClickCommand.Execute(null);
+                await Until(() => BinaryPrimitives.ReadInt16BigEndian(touch03.Parameter(13)) == 1);
             });
 
             var flow04 = Service.Touch04ServiceMenu.FlowCorrection;
@@ -160,6 +171,16 @@ namespace Tone.Tests.UI.Service
                     // flowmeters 1 and 2, heaters 1 and 2
                     await Until(() => new[] { 14, 23, 13, 26 }.Select((id, i) => Math.Abs(Double(f.Touch04, id) - values[i])).Sum() < 1e-9);
                 }
+
+                flow04.FlowCalibrationValueInputs[0].Value = "1.5";
+                flow04.FlowCalibrationDecreaseButtons[0].ClickCommand.Execute(null);
+                temperature04.TemperatureIncreaseButton[0].ClickCommand.Execute(null);
+                await Until(() => Math.Abs(Double(f.Touch04, 13) - 1.01) < 1e-9);
+                await Task.Delay(300);
+                Assert.Equal(1, Double(f.Touch04, 14));
+                flow04.FlowCalibrationValueInputs[0].Value = "1";
+                temperature04.TemperatureDecreaseButton[0].ClickCommand.Execute(null);
+                await Until(() => Math.Abs(Double(f.Touch04, 13) - 1) < 1e-9);
             });
         }
 

@@ -288,6 +288,15 @@ public class Touch04JobTests : IDisposable
         Assert.Equal(("2", "574"), (c.RecipeInfoAndNameInput.BrewBasket, c.DilutionInput.DilutionVolumeInfo.Split(' ')[0]));
         Assert.Matches("DilutionVolumeInMl\":574,\"DilutionTemperatureInK\":353.1.*\"AdditionalDripTimeInS\":1,\"GroundCoffee\":65.*\"VolumeInMl\":3000", File.ReadAllText(file));
 
+        // dilution on, with a temperature out of range: refused
+        Tap(b.CoffeeMildButton);
+        c.DilutionInput.DilutionEnableButton.LeftCommand.Execute(null);
+        c.DilutionInput.DilutionTemperature.Value = "150";
+        c.RecipeInfoAndNameInput.Name = Unique("Diluted");
+        Tap(c.SaveButton);
+        Assert.Equal((true, "Dilution input is invalid"), (c.IsOpen, c.ErrorMessage));
+        Tap(c.CloseButton);
+
         Tap(b.TeaBoldButton);
         b.BasicTeaRecipeCreation.RecipeNameInput.Name = tea;
         Tap(b.BasicTeaRecipeCreation.SaveButton);
