@@ -329,8 +329,8 @@ public class FreestyleMenuViewModel : MenuViewModel, IRecipeSaveMenuObserver
 
     private FreestylePulseViewModel CreatePulse(Touch04FreeestylePulseModel model)
     {
-        Touch04FreeestylePulseModel pather = new(model);
-        FreestylePulseViewModel pulseViewModel = new(mValueManager, pather, false);
+        Touch04FreeestylePulseModel pulseModel = new(model);
+        FreestylePulseViewModel pulseViewModel = new(mValueManager, pulseModel, false);
         pulseViewModel.Select += SelectPulse;
         return pulseViewModel;
     }

@@ -58,17 +58,17 @@ public class AdvancedRecipePulseSevice
     {
         var nPulses = (int) double.Parse(turbulcenceInput.Pulse.Value);
         var delayTime = double.Parse(turbulcenceInput.DelayTime.Value);
-        var pulseTime = ((double)turbulcenceInput.Time - (nPulses - 1) * delayTime) / nPulses;
+        var pulseTime = (turbulcenceInput.Time - (nPulses - 1) * delayTime) / nPulses;
         var pulseFlow = double.Parse(turbulcenceInput.Flow.Value);
 
         return new PulseInfo(nPulses, pulseTime, pulseFlow, delayTime);
     }
         
-    protected void CreateDevelopmentPulses(DelayInputViewModel turbulenceToDevelopementDelay, DevelopementInputViewModel developementInput)
+    protected void CreateDevelopmentPulses(DelayInputViewModel turbulenceToDevelopementDelayInput, DevelopementInputViewModel developementInput)
     {
-        var turbulenceToDevelopementDelayy = double.Parse(turbulenceToDevelopementDelay.Delay.Value);
+        var turbulenceToDevelopementDelay = double.Parse(turbulenceToDevelopementDelayInput.Delay.Value);
         
-        mPulses.Add(new DelayPulseModel(turbulenceToDevelopementDelayy, mDelayType));
+        mPulses.Add(new DelayPulseModel(turbulenceToDevelopementDelay, mDelayType));
 
         var pulseInfo = GetPulseInfo(developementInput);
         
@@ -85,7 +85,7 @@ public class AdvancedRecipePulseSevice
     {
         var nPulses = (int) double.Parse(developementInput.Pulse.Value);
         var delayTime = double.Parse(developementInput.DelayTime.Value);
-        var pulseTime = ((double)developementInput.Time - (nPulses - 1) * delayTime) / nPulses;
+        var pulseTime = (developementInput.Time - (nPulses - 1) * delayTime) / nPulses;
         var pulseFlow = double.Parse(developementInput.Flow.Value);
 
         return new PulseInfo(nPulses, pulseTime, pulseFlow, delayTime);
