@@ -732,21 +732,21 @@ namespace Tone.Machine.New
             value |= (uint)(flowControlSettingParameter.value[offset++] << 16);
             value |= (uint)(flowControlSettingParameter.value[offset++] << 8);
             value |= (uint)(flowControlSettingParameter.value[offset++] << 0);
-            cSetting.Kp = (double)(value / 1000.0);
+            cSetting.Kp = value / 1000.0;
 
             value = 0;
             value |= (uint)(flowControlSettingParameter.value[offset++] << 24);
             value |= (uint)(flowControlSettingParameter.value[offset++] << 16);
             value |= (uint)(flowControlSettingParameter.value[offset++] << 8);
             value |= (uint)(flowControlSettingParameter.value[offset++] << 0);
-            cSetting.Ki = (double)(value / 1000.0);
+            cSetting.Ki = value / 1000.0;
 
             value = 0;
             value |= (uint)(flowControlSettingParameter.value[offset++] << 24);
             value |= (uint)(flowControlSettingParameter.value[offset++] << 16);
             value |= (uint)(flowControlSettingParameter.value[offset++] << 8);
             value |= (uint)(flowControlSettingParameter.value[offset++] << 0);
-            cSetting.Kd = (double)(value / 1000.0);
+            cSetting.Kd = value / 1000.0;
 
             for (int i = 0; i < cSetting.OffsetArr.Length; i++)
             {

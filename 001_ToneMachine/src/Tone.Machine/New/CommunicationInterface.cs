@@ -175,7 +175,7 @@ namespace Tone.Machine.New
             int programSize = programData.Length;
             int pageSize = 512;
 
-            int nPackets = (int)Math.Ceiling((double)programSize / (double)pageSize);
+            int nPackets = (int)Math.Ceiling((double)programSize / pageSize);
 
             byte[][] packets = new byte[nPackets][];
 

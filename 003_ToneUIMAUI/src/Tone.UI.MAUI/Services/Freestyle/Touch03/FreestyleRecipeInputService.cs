@@ -8,8 +8,7 @@ namespace Tone.UI.MAUI.Services.Freestyle.Touch03
     {
         public static FreestyleRecipeInputModel GetInput(string name, RecipeTypes recipeType, string category, double targetVolume, BeverageTypes beverageType, FreestylePulseViewModel[] input)
         {
-            var input1 = new FreestyleRecipeInputModel(name, recipeType, category, targetVolume, beverageType, GetPulseInputs(input));
-            return input1;
+            return new FreestyleRecipeInputModel(name, recipeType, category, targetVolume, beverageType, GetPulseInputs(input));
         }
 
         private static FreestylePulseInputModel[] GetPulseInputs(FreestylePulseViewModel[] input)

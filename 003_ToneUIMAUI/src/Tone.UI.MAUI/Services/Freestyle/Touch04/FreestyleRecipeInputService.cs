@@ -8,8 +8,7 @@ namespace Tone.UI.MAUI.Services.Freestyle.Touch04
     {
         public static FreestyleRecipeInputModel GetInput(string name, RecipeTypes recipeType, string category, double brewRatio, double totalVolume, int additionalDripTime, Tone.UI.MAUI.Touch04.FreestylePulseViewModel[] input)
         {
-            var input1 = new FreestyleRecipeInputModel(name, recipeType, category, brewRatio, totalVolume, additionalDripTime, GetPulseInputs(input));
-            return input1;
+            return new FreestyleRecipeInputModel(name, recipeType, category, brewRatio, totalVolume, additionalDripTime, GetPulseInputs(input));
         }
 
         private static FreestylePulseInputModel[] GetPulseInputs(Tone.UI.MAUI.Touch04.FreestylePulseViewModel[] input)

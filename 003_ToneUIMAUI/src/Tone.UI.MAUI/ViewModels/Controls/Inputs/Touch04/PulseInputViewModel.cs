@@ -324,7 +324,7 @@ namespace Tone.UI.MAUI.Touch04
         {
             if (Water.IsInputValid)
             {
-                Percent = (int)Math.Round(((double)Water.Volume / (double)mTotalVolume) * 100);
+                Percent = (int)Math.Round((Water.Volume / mTotalVolume) * 100);
             }
         }
 
@@ -344,7 +344,7 @@ namespace Tone.UI.MAUI.Touch04
             {
                 double currentFlow = Double.Parse(Flow.Value);
                 int currentDelay = (int)Double.Parse(Delay.Value);
-                Time = Math.Round(((double)Water.Volume / currentFlow), 1) + currentDelay;
+                Time = Math.Round((Water.Volume / currentFlow), 1) + currentDelay;
                 InputChanged();
             }
         }
