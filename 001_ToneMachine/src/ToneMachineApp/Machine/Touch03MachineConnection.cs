@@ -126,7 +126,7 @@ public class Touch03MachineConnection : ToneMachineConnection
         uint value;
         var parameter = new Parameter();
 
-        parameter.identifier = 12;
+        parameter.identifier = (byte)ParameterIdentifiers.TemperatureControlIdentfier;
         parameter.size = (int)(4 * Marshal.SizeOf(typeof(uint)));
         parameter.value = new byte[parameter.size];
 
@@ -169,7 +169,7 @@ public class Touch03MachineConnection : ToneMachineConnection
 
         temperatureControlSetting = new TemperatureControlSetting();
 
-        Parameter temperatureControlSettingParameter = GetParameter(12);
+        Parameter temperatureControlSettingParameter = GetParameter((int)ParameterIdentifiers.TemperatureControlIdentfier);
 
         if (temperatureControlSettingParameter.size != (4 * Marshal.SizeOf(typeof(uint))))
         {
@@ -220,7 +220,7 @@ public class Touch03MachineConnection : ToneMachineConnection
 
         ProgramData programData = new ProgramData();
 
-        Parameter programDataParameter = GetParameter(21);
+        Parameter programDataParameter = GetParameter((int)ParameterIdentifiers.LiveValueIdentifier);
 
         if (programDataParameter.size != nProgramDataValues * 4)
             return programData;
