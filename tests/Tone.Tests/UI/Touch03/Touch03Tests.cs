@@ -180,6 +180,10 @@ public class Touch03Tests : IDisposable
         Assert.Equal(("T03 advanced", "300", BeverageTypes.tea, "93", "15", "3", "12", "4.5"), (a.BrewInput.RecipeNameInput, a.BrewInput.TargetWater.Value,
             a.BrewInput.BeverageTypeSelector.SelectedBeverageType, a.BloomingInput.Temperature.Value, a.BloomToTurbulenceDelay.Delay.Value,
             a.TurbulenceInput.Pulse.Value, a.TurbulenceToDevelopementDelay.Delay.Value, a.DevelopementInput.Flow.Value));
+        double totalTime = a.BrewInput.TotalTime;
+        a.BloomToTurbulenceDelay.Delay.Value = "99";
+        a.BloomToTurbulenceDelay.Delay.Value = "16";
+        Assert.Equal(totalTime + 1, a.BrewInput.TotalTime, 1);
 
         a.EditRecipeButton.ClickCommand.Execute(null);
         CreateCategory(a.RecipeEditMenu, Paths.AdvancedRecipeLocation, "T03 advanced 2");

@@ -79,6 +79,11 @@ public class DelayInputViewModel : BaseViewModel
         }
 
         Delay.IsInputValid = isDelayValid;
+
+        if (isDelayValid)
+        {
+            InputChanged.Invoke();
+        }
     }
     private bool IsDelayTimeValid(int delay)
     {
@@ -87,7 +92,6 @@ public class DelayInputViewModel : BaseViewModel
         if (delay <= mValueManager.MaxDelayTime && delay >= mValueManager.MinDelayTime)
         {
             isDelayTimeValid = true;
-            InputChanged.Invoke();
         }
 
         return isDelayTimeValid;
